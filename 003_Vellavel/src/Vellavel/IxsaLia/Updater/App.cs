@@ -1,11 +1,18 @@
 using System;
 using System.Windows;
+using Bootstrap;
 using Vellavel.IxsaLia.Updater.Services;
 
 namespace Vellavel.IxsaLia.Updater
 {
     public partial class App : Application
     {
+        static App()
+        {
+            // Hooked before anything loads an embedded assembly (Newtonsoft.Json).
+            AssemblyResolver.RegisterResolver(true);
+        }
+
         protected override async void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);

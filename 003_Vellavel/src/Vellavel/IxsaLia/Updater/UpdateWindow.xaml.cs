@@ -29,6 +29,7 @@ namespace Vellavel.IxsaLia.Updater
             // Populate version info
             versionText.Text     = updateInfo.Version            ?? "";
             descriptionText.Text = updateInfo.UpdateDescription  ?? "";
+            SetState(UpdatePhase.Prompt);
 
             // Wire progress
             _updateService.DownloadProgressChanged += OnDownloadProgress;
@@ -67,6 +68,7 @@ namespace Vellavel.IxsaLia.Updater
 
         private void OnLaterClick(object sender, RoutedEventArgs e)
         {
+            _updateService.CleanupTempFiles();
             _updateService.LaunchClient();
             Close();
         }
@@ -120,8 +122,9 @@ namespace Vellavel.IxsaLia.Updater
                     return;
                 }
 
-                // Success
+                // Success: the kept installer is no longer needed
                 SetState(UpdatePhase.Installed);
+                _updateService.CleanupTempFiles();
 
                 _updateService.LaunchClient();
                 // Busy is cleared before Shutdown so OnClosing no longer cancels the window close.
@@ -134,11 +137,6 @@ namespace Vellavel.IxsaLia.Updater
                 _isBusy = false;
                 _retryDownload = false;
                 SetState(UpdatePhase.InstallFailed);
-            }
-            finally
-            {
-                // Runs after success, a nonzero exit code and an exception alike.
-                _updateService.CleanupTempFiles();
             }
         }
 

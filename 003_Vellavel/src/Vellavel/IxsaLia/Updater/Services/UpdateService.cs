@@ -115,6 +115,10 @@ namespace Vellavel.IxsaLia.Updater.Services
 
                 await Task.Run(() => process.WaitForExit());
 
+                if (process.ExitCode != 0 && needsRestore)
+                {
+                    TryMoveFile(backupPath, currentExePath);
+                }
                 return process.ExitCode;
             }
             catch
