@@ -1,0 +1,91 @@
+// Stand-in for the SciChart chart library: only what this project calls; nothing is drawn.
+using System;
+using System.Collections;
+using System.Linq;
+using SciChart.Core.Extensions;
+using SciChart.Core.Framework;
+using SciChart.Data.Model;
+
+namespace SciChart.Charting.Visuals.Axes
+{
+    /// <summary>
+    /// An axis over plain numbers, or, when given a surface, over the X values of the surface's
+    /// first series: a value then sits at its index, as the bars of a price chart do. Nothing is
+    /// drawn, so a coordinate is one unit per data step, counted from the start of the visible range.
+    /// </summary>
+    public class ChartAxis : IAxis
+    {
+        private readonly ISciChartSurface _categorySource;
+
+        public ChartAxis()
+        {
+        }
+
+        public ChartAxis(ISciChartSurface categorySource)
+        {
+            _categorySource = categorySource;
+        }
+
+        public IRange VisibleRange { get; set; } = new DoubleRange(0, 0);
+
+        /// <summary>
+        /// Over a series: its first to its last index. Over plain numbers the axis knows no data
+        /// beyond what it shows, so this is a copy of the visible range.
+        /// </summary>
+        public IRange DataRange
+        {
+            get
+            {
+                var values = CategoryValues;
+                if (values == null)
+                {
+                    return new DoubleRange(VisibleRange.Min.ToDouble(), VisibleRange.Max.ToDouble());
+                }
+                return new DoubleRange(0, Math.Max(values.Count - 1, 0));
+            }
+        }
+
+        private IList CategoryValues
+        {
+            get { return _categorySource?.RenderableSeries.FirstOrDefault()?.DataSeries?.XValues; }
+        }
+
+        public double GetCoordinate(IComparable value)
+        {
+            return ToDataValue(value) - VisibleRange.Min.ToDouble();
+        }
+
+        public void Zoom(double fromCoord, double toCoord)
+        {
+            var min = VisibleRange.Min.ToDouble();
+            VisibleRange = new DoubleRange(min + fromCoord, min + toCoord);
+        }
+
+        public void ZoomBy(double minFraction, double maxFraction)
+        {
+            var min = VisibleRange.Min.ToDouble();
+            var max = VisibleRange.Max.ToDouble();
+            var diff = max - min;
+            VisibleRange = new DoubleRange(min - diff * minFraction, max + diff * maxFraction);
+        }
+
+        public IUpdateSuspender SuspendUpdates()
+        {
+            return new UpdateSuspender();
+        }
+
+        private double ToDataValue(IComparable value)
+        {
+            var values = CategoryValues;
+            if (values != null)
+            {
+                var index = values.IndexOf(value);
+                if (index >= 0)
+                {
+                    return index;
+                }
+            }
+            return value.ToDouble();
+        }
+    }
+}
