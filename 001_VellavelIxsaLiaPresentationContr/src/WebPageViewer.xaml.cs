@@ -46,10 +46,18 @@ namespace Vellavel.IxsaLia.Presentation.Controls
         public static DependencyProperty IsDisposeWhenHideProperty = DependencyProperty.Register("IsDisposeWhenHide", typeof(bool),
             typeof(WebPageViewer), new PropertyMetadata(true)); //默认隐藏时销毁
         public static DependencyProperty ClassInstanceProperty = DependencyProperty.Register("ClassInstance", typeof(object),
-            typeof(WebPageViewer));
+            typeof(WebPageViewer), new PropertyMetadata(null, OnJsObjectChanged));
 
         public static DependencyProperty JsActionNameProperty = DependencyProperty.Register(
-            "JsActionName", typeof(List<string>), typeof(WebPageViewer));
+            "JsActionName", typeof(List<string>), typeof(WebPageViewer), new PropertyMetadata(null, OnJsObjectChanged));
+
+        /// <summary>
+        /// Registers the script objects again whenever JsActionName or ClassInstance is set.
+        /// </summary>
+        private static void OnJsObjectChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            (d as WebPageViewer)?.RegisterJsObjects();
+        }
 
         public static readonly DependencyProperty RealUrlProperty = DependencyProperty.Register(
             "RealUrl", typeof(string), typeof(WebPageViewer), new PropertyMetadata(null));
@@ -149,8 +157,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls
         }
 
         /// <summary>
-        /// Called from the constructor, so HasContextMenu, IsF10, JsActionName and ClassInstance
-        /// are read at their construction-time values. Script objects are registered only here.
+        /// Called from the constructor, so HasContextMenu and IsF10 are read at their
+        /// construction-time values. Script objects are registered here and again whenever
+        /// JsActionName or ClassInstance is set.
         /// </summary>
         private void InitWebViewer()
         {
@@ -168,7 +177,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls
             _cefSharpWebBrowser.IsBrowserInitializedChanged += CefSharpWebBrowserOnIsBrowserInitializedChanged;
 
             WebFormsHost.Child = _cefSharpWebBrowser;
+            RegisterJsObjects();
+        }
 
+        private void RegisterJsObjects()
+        {
             if (JsActionName != null && ClassInstance != null)
             {
                 // Clears earlier registrations, then registers each name against the same

@@ -171,7 +171,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             {
                 // Create adorner with semi-transparent effect
                 _dragAdorner = new DragAdorner(
-                    rootVisual as UIElement ?? window.Content as UIElement,
+                    window.Content as UIElement ?? rootVisual as UIElement,
                     dragElement,
                     0.7, // Opacity 0.7 (70% visible)
                     0, // Will be updated on mouse move

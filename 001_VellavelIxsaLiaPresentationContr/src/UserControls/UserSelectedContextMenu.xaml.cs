@@ -102,6 +102,14 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             ((UserSelectedContextMenu) d).OnContractChanged((IContent) e.NewValue);
         }
 
+        /// <summary>
+        /// 右键的合约变了：按当前的选择重新决定显示单个还是批量菜单项
+        /// </summary>
+        private void OnContractChanged(IContent content)
+        {
+            UpdateMenuVisibility();
+        }
+
         private void GroupItem_Click(object sender, RoutedEventArgs e)
         {
             var content = (Parameter as IContent);

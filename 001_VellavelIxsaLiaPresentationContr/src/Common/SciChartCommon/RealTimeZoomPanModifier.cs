@@ -97,7 +97,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
             {
                 return;
             }
-            if (DataContext.GetType().Name == $"RealTimePriceChartViewModel}}")
+            if (DataContext.GetType().Name == "RealTimePriceChartViewModel")
             {
                 AddEventHandler();
             }
@@ -259,8 +259,30 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 return false;
             }
         }
+        /// <summary>
+        /// 大于0放大，小于0缩小；成功后重新适配Y轴
+        /// </summary>
         public void Zoom(int value)
         {
+            if (!ZoomEnabled)
+            {
+                return;
+            }
+            lock (_lock)
+            {
+                var xVisibleRange = XAxis?.VisibleRange;
+                var renderableSeries = ParentSurface?.RenderableSeries.FirstOrDefault();
+                if (xVisibleRange == null || renderableSeries == null)
+                {
+                    return;
+                }
+                var valueCount = renderableSeries.DataSeries.XValues.Count;
+                var zoomed = value > 0 ? ZoomIn(xVisibleRange, valueCount) : ZoomOut(xVisibleRange, valueCount);
+                if (zoomed)
+                {
+                    ParentSurface.ZoomExtentsY();
+                }
+            }
         }
         /// <summary>
         /// 使用Y值跟踪鼠标

@@ -110,14 +110,13 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 return;
             }
 
-            // Handlers are wired only for the K-line view model, matched by type name. The literal
-            // in the next branch ends with a brace, so it matches a type name only if that name
-            // contains the brace.
+            // Handlers are wired only for the K-line and real-time price view models, matched by
+            // type name.
             if (DataContext.GetType().Name == typeof(KLineChartViewModel).Name)
             {
                 AddEventHandler();
             }
-            else if (DataContext.GetType().Name == "RealTimePriceChartViewModel}")
+            else if (DataContext.GetType().Name == "RealTimePriceChartViewModel")
             {
                 AddEventHandler();
             }
