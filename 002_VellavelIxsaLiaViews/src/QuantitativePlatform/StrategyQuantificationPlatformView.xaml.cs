@@ -53,7 +53,6 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
             }
 
             var popupType = vm.PopupType;
-            _currentOptionPopupButton = button;
             // Any other PopupType value opens nothing.
             switch (popupType)
             {
@@ -126,6 +125,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
             };
 
             _currentOptionPopup = popup;
+            _currentOptionPopupButton = toggleButton;
             popup.Closed += CurrentOptionPopup_Closed;
             popupView.CloseRequested += StrategyOptionPopupView_CloseRequested;
             popup.IsOpen = true;
@@ -148,7 +148,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
             if (popup == null)
                 return;
 
-            if (popup.Child is StrategyOptionPopupView popupView)
+            if (popup.Child is StrategyOptionFlyoutView popupView)
             {
                 popupView.CloseRequested -= StrategyOptionPopupView_CloseRequested;
             }
