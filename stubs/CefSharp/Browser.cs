@@ -4,30 +4,28 @@ using CefSharp.WinForms;
 namespace CefSharp
 {
     /// <summary>
-    /// The browser of a ChromiumWebBrowser. Nothing renders, so it records what it was asked to do.
+    /// The browser of a ChromiumWebBrowser. Nothing renders, so it only reloads its host's address.
     /// </summary>
     public class Browser : IBrowser
     {
         private readonly ChromiumWebBrowser _host;
+        private bool _isClosed;
 
         internal Browser(ChromiumWebBrowser host)
         {
             _host = host;
         }
 
-        public int ReloadCount { get; private set; }
-
-        public bool IsDevToolsShown { get; private set; }
-
-        public bool IsClosed { get; private set; }
-
         /// <summary>
-        /// Loads the current address again. Nothing is cached here, so ignoreCache changes nothing.
+        /// Loads the current address again, unless the browser was closed. Nothing is cached here, so
+        /// ignoreCache changes nothing.
         /// </summary>
         public void Reload(bool ignoreCache = false)
         {
-            ReloadCount++;
-            _host.Load(_host.Address);
+            if (!_isClosed)
+            {
+                _host.Load(_host.Address);
+            }
         }
 
         /// <summary>
@@ -35,13 +33,14 @@ namespace CefSharp
         /// </summary>
         public void CloseBrowser(bool forceClose)
         {
-            IsClosed = true;
-            IsDevToolsShown = false;
+            _isClosed = true;
         }
 
+        /// <summary>
+        /// Nothing renders, so there are no dev tools to show.
+        /// </summary>
         public void ShowDevTools()
         {
-            IsDevToolsShown = true;
         }
     }
 }

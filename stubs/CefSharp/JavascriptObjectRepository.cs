@@ -20,10 +20,5 @@ namespace CefSharp
         {
             _objects.Clear();
         }
-
-        public bool IsBound(string name)
-        {
-            return _objects.ContainsKey(name);
-        }
     }
 }

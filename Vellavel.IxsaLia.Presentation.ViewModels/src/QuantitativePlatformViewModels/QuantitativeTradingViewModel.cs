@@ -21,7 +21,10 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
         private readonly IStrategyDataService _dataService;
         private Timer _timer;
         private int _updating;
-        private string _errorMessage;
+        /// <summary>
+        /// The last update failed and its message was shown; cleared by an update that succeeds.
+        /// </summary>
+        private bool _failureShown;
 
         /// <param name="dialogManager">may be null: messages are dropped</param>
         /// <param name="dataService">may be null: nothing updates</param>
@@ -36,15 +39,6 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
         public ObservableCollection<TradingOrderItem> OrderList { get; } = new ObservableCollection<TradingOrderItem>();
 
         public ObservableCollection<TradingPositionItem> PositionList { get; } = new ObservableCollection<TradingPositionItem>();
-
-        /// <summary>
-        /// 最近一次更新失败的说明；更新成功后为 null。
-        /// </summary>
-        public string ErrorMessage
-        {
-            get { return _errorMessage; }
-            private set { SetProperty(ref _errorMessage, value); }
-        }
 
         /// <summary>
         /// 视图每次 Loaded：开始定时更新（已在更新时不重复开始）。
@@ -93,7 +87,7 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
                     }
                     Replace(OrderList, tradingState.Orders);
                     Replace(PositionList, tradingState.Positions);
-                    ErrorMessage = null;
+                    _failureShown = false;
                 });
             }
             catch (Exception ex)
@@ -101,11 +95,11 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
                 var message = "更新量化交易数据失败：" + ex.Message;
                 ServiceManager.MainDispatcher.BeginInvoke(VDispatcherPriority.Normal, () =>
                 {
-                    if (ErrorMessage == null)
+                    if (!_failureShown)
                     {
                         _dialogManager?.ShowMessage(message);
                     }
-                    ErrorMessage = message;
+                    _failureShown = true;
                 });
             }
             finally

@@ -112,8 +112,6 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
             set { SetProperty(ref _capital, value); }
         }
 
-        public ObservableCollection<CompareIndexItem> CompareIndexes { get; } = new ObservableCollection<CompareIndexItem>();
-
         /// <summary>
         /// 回测的对比基准。
         /// </summary>
@@ -165,8 +163,8 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
             }
             try
             {
-                Replace(CompareIndexes, await _dataService.GetCompareIndexesAsync());
-                SelectedCompareIndex = CompareIndexes.FirstOrDefault(i => i.Name == "沪深300") ?? CompareIndexes.FirstOrDefault();
+                var indexes = await _dataService.GetCompareIndexesAsync();
+                SelectedCompareIndex = indexes.FirstOrDefault(i => i.Name == "沪深300") ?? indexes.FirstOrDefault();
             }
             catch (Exception ex)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
@@ -23,6 +24,10 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
 
         private readonly IStrategyDataService _dataService;
         private readonly IDialogManager _dialogManager;
+        /// <summary>
+        /// 已加入策略的因子。
+        /// </summary>
+        private readonly List<StrategyOptionItemVM> _factors = new List<StrategyOptionItemVM>();
         private DateTime _startDate = DateTime.Today.AddYears(-1).AddDays(1);
         private DateTime _endDate = DateTime.Today;
 
@@ -56,11 +61,6 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
         /// 全部因子选项。
         /// </summary>
         public ObservableCollection<StrategyOptionItemVM> Options { get; } = new ObservableCollection<StrategyOptionItemVM>();
-
-        /// <summary>
-        /// 已加入策略的因子。
-        /// </summary>
-        public ObservableCollection<StrategyOptionItemVM> Factors { get; } = new ObservableCollection<StrategyOptionItemVM>();
 
         /// <summary>
         /// 满足全部因子的股票及其区间涨跌幅（UpDownRateData）。
@@ -111,11 +111,11 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
         {
             if (item.SelectedValues.Count == 0)
             {
-                Factors.Remove(item);
+                _factors.Remove(item);
             }
-            else if (!Factors.Contains(item))
+            else if (!_factors.Contains(item))
             {
-                Factors.Add(item);
+                _factors.Add(item);
             }
         }
 
@@ -127,7 +127,7 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
             }
             try
             {
-                var conditions = Factors.Select(f => new FactorCondition { Code = f.Code, Values = f.SelectedValues }).ToList();
+                var conditions = _factors.Select(f => new FactorCondition { Code = f.Code, Values = f.SelectedValues }).ToList();
                 Replace(Stocks, await _dataService.CompareStocksAsync(conditions, StartDate, EndDate));
             }
             catch (Exception ex)

@@ -1,16 +1,12 @@
 // Stand-in for the CefSharp embedded browser: only what this project calls; nothing is rendered.
 using System;
-using System.IO;
-using System.Net.Http;
-using System.Threading.Tasks;
 using System.Windows.Forms;
 
 namespace CefSharp.WinForms
 {
     /// <summary>
     /// A WinForms browser control. Its browser exists once the control's handle does. Nothing is
-    /// rendered: it keeps the address it was asked to show and passes keys, right clicks and
-    /// downloads to its handlers.
+    /// rendered: it keeps the address it was asked to show and passes keys to its keyboard handler.
     /// </summary>
     public class ChromiumWebBrowser : Control, IWebBrowser
     {
@@ -38,8 +34,6 @@ namespace CefSharp.WinForms
         {
             get { return _browser != null; }
         }
-
-        public bool IsContextMenuOpen { get; private set; }
 
         /// <summary>
         /// Raised once, when the browser has been created.
@@ -69,24 +63,6 @@ namespace CefSharp.WinForms
                 : "data:text/html," + Uri.EscapeDataString(html));
         }
 
-        /// <summary>
-        /// What a page's download link does: DownloadHandler picks the file (no handler or a null
-        /// path drops the download), then the content is fetched and written there.
-        /// </summary>
-        public async Task StartDownload(string url)
-        {
-            var uri = new Uri(url);
-            var path = DownloadHandler?.OnDownloadStarting(this, url, Path.GetFileName(uri.LocalPath));
-            if (string.IsNullOrEmpty(path))
-            {
-                return;
-            }
-            using (var client = new HttpClient())
-            {
-                File.WriteAllBytes(path, await client.GetByteArrayAsync(uri));
-            }
-        }
-
         protected override void OnHandleCreated(EventArgs e)
         {
             base.OnHandleCreated(e);
@@ -107,24 +83,6 @@ namespace CefSharp.WinForms
         {
             base.OnKeyUp(e);
             e.Handled |= HandleKey(KeyType.KeyUp, e);
-        }
-
-        /// <summary>
-        /// A click closes an open context menu; a right click opens it unless MenuHandler refuses.
-        /// </summary>
-        protected override void OnMouseDown(MouseEventArgs e)
-        {
-            base.OnMouseDown(e);
-            IsContextMenuOpen = false;
-        }
-
-        protected override void OnMouseUp(MouseEventArgs e)
-        {
-            base.OnMouseUp(e);
-            if (e.Button == MouseButtons.Right)
-            {
-                IsContextMenuOpen = MenuHandler == null || MenuHandler.OnContextMenuOpening(this);
-            }
         }
 
         /// <summary>

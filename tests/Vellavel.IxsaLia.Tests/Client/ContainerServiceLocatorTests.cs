@@ -21,7 +21,6 @@ namespace Vellavel.IxsaLia.Tests.Client
             Assert.Same(CultureInfo.InvariantCulture, ServiceLocatorEx.Resolve<IFormatProvider>(locator));
             Assert.Same(CultureInfo.InvariantCulture, locator.TryResolve<IFormatProvider>());
             Assert.Null(locator.TryResolve<IComparer<string>>());
-            Assert.Null(locator.TryGetInstance<IComparer<string>>());
             Assert.Throws<ActivationException>(() => ServiceLocatorEx.Resolve<IComparer<string>>(locator));
         }
     }

@@ -158,7 +158,7 @@ namespace Vellavel.IxsaLia.Tests.QuantitativePlatform
             });
             var vm = new StrategyQuantificationPlatformViewModel(_service, _dialog);
             await Until(() => vm.Stocks.Count == 3);
-            Assert.Equal(new[] { "白酒", "新能源" }, vm.Factors.Single().SelectedValues);
+            Assert.Equal(new[] { "白酒", "新能源" }, vm.Options.Single(o => o.Code == "industry").SelectedValues);
 
             var board = vm.Options.Single(o => o.Code == "board");
             var area = vm.Options.Single(o => o.Code == "area");
@@ -229,9 +229,9 @@ namespace Vellavel.IxsaLia.Tests.QuantitativePlatform
 
             var trading = new QuantitativeTradingViewModel(_dialog, _service);
             trading.OnViewLoaded();
-            await Until(() => trading.ErrorMessage != null);
+            await Until(() => _dialog.Messages.Count == 2);
             trading.Cleanup();
-            Assert.Equal(2, _dialog.Messages.Count);
+            Assert.StartsWith("更新量化交易数据失败", _dialog.Messages.Last());
         }
     }
 }

@@ -9,17 +9,14 @@ using SciChart.Data.Model;
 namespace SciChart.Charting.Visuals.Axes
 {
     /// <summary>
-    /// An axis over plain numbers, or, when given a surface, over the X values of the surface's
-    /// first series: a value then sits at its index, as the bars of a price chart do. Nothing is
-    /// drawn, so a coordinate is one unit per data step, counted from the start of the visible range.
+    /// An axis over the X values of the surface's first series: a value sits at its index, as the
+    /// bars of a price chart do (a value not among them, or a surface without series, counts as the
+    /// plain number). Nothing is drawn, so a coordinate is one unit per data step, counted from the
+    /// start of the visible range.
     /// </summary>
     public class ChartAxis : IAxis
     {
         private readonly ISciChartSurface _categorySource;
-
-        public ChartAxis()
-        {
-        }
 
         public ChartAxis(ISciChartSurface categorySource)
         {
@@ -29,8 +26,8 @@ namespace SciChart.Charting.Visuals.Axes
         public IRange VisibleRange { get; set; } = new DoubleRange(0, 0);
 
         /// <summary>
-        /// Over a series: its first to its last index. Over plain numbers the axis knows no data
-        /// beyond what it shows, so this is a copy of the visible range.
+        /// Over a series: its first to its last index. Without one the axis knows no data beyond
+        /// what it shows, so this is a copy of the visible range.
         /// </summary>
         public IRange DataRange
         {
