@@ -1,4 +1,3 @@
-using Vellavel.IxsaLia.Core;
 using Vellavel.IxsaLia.Infrastructure.Interfaces.Services;
 
 namespace Vellavel.IxsaLia.DataManager.Apis
@@ -8,15 +7,9 @@ namespace Vellavel.IxsaLia.DataManager.Apis
     /// </summary>
     public abstract class ApiBase
     {
-        private static IUiService _uiService;
-
         /// <summary>
-        /// The service set here, else the IUiService registered with ServiceManager.
+        /// 客户端启动时设置
         /// </summary>
-        public static IUiService UiService
-        {
-            get { return _uiService ?? ServiceManager.Instance.GetService<IUiService>(); }
-            set { _uiService = value; }
-        }
+        public static IUiService UiService { get; set; }
     }
 }
