@@ -2,10 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
-using QuantServer;
 using Vellavel.IxsaLia.Infrastructure.Models.WebResponseModels.QuantitativePlatform;
 using Vellavel.IxsaLia.Infrastructure.Plugins;
 using Vellavel.IxsaLia.Presentation.ViewModels.Common.Dialog;
@@ -22,26 +19,9 @@ namespace Vellavel.IxsaLia.Tests.QuantitativePlatform
     /// static ServiceManager.MainDispatcher, so this runs apart from tests that replace it.
     /// </summary>
     [Collection("MainDispatcher")]
-    public class QuantitativePlatformTests : IDisposable
+    public class QuantitativePlatformTests : StandInServerTests
     {
-        private readonly QuantPlatformServer _server = new QuantPlatformServer();
-        private readonly StrategyDataService _service;
         private readonly RecordingDialog _dialog = new RecordingDialog();
-
-        public QuantitativePlatformTests()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            _server.Start(port);
-            _service = new StrategyDataService(string.Format("http://127.0.0.1:{0}/", port));
-        }
-
-        public void Dispose()
-        {
-            _server.Stop();
-        }
 
         private sealed class RecordingDialog : IDialogManager
         {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
+using Vellavel.IxsaLia.Tests.QuantitativePlatform;
 using System.Text;
 using System.Threading.Tasks;
 using Bootstrap;
@@ -25,11 +25,7 @@ namespace Vellavel.IxsaLia.Tests.Updater
 
         public UpdateServiceTests()
         {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            _baseUrl = $"http://127.0.0.1:{port}/";
+            _baseUrl = $"http://127.0.0.1:{StandInServerTests.FreePort()}/";
             _listener.Prefixes.Add(_baseUrl);
             _listener.Start();
             _ = ServeAsync();

@@ -1,11 +1,8 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading.Tasks;
-using QuantServer;
 using Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModels;
-using Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModels.Services;
+using Vellavel.IxsaLia.Tests.QuantitativePlatform;
 using Vellavel.IxsaLia.Views.QuantitativePlatform;
 using Xunit;
 
@@ -15,26 +12,8 @@ namespace Vellavel.IxsaLia.Tests.Views
     /// The WPF-free parts of 回测分析 and the factor search window, against the stand-in server on a free
     /// loopback port.
     /// </summary>
-    public class BacktestAndSearchTests : IDisposable
+    public class BacktestAndSearchTests : StandInServerTests
     {
-        private readonly QuantPlatformServer _server = new QuantPlatformServer();
-        private readonly StrategyDataService _service;
-
-        public BacktestAndSearchTests()
-        {
-            var socket = new TcpListener(IPAddress.Loopback, 0);
-            socket.Start();
-            int port = ((IPEndPoint)socket.LocalEndpoint).Port;
-            socket.Stop();
-            _server.Start(port);
-            _service = new StrategyDataService(string.Format("http://127.0.0.1:{0}/", port));
-        }
-
-        public void Dispose()
-        {
-            _server.Stop();
-        }
-
         [Fact]
         public async Task P3_BacktestShowsAgainstBenchmarkAndSaveStoresTheStrategy()
         {
