@@ -1,4 +1,4 @@
-// Stands in for the quant-platform server: starts QuantPlatformServer on 127.0.0.1 until Ctrl+C.
+// Stands in for the quant-platform server: starts QuantPlatformServer on localhost until Ctrl+C.
 using System;
 using System.Globalization;
 using System.Threading;
@@ -15,7 +15,7 @@ namespace QuantServer
             var port = int.Parse(args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("VELLAVEL_SERVER_PORT") ?? "5080", CultureInfo.InvariantCulture);
             var server = new QuantPlatformServer();
             server.Start(port);
-            Console.WriteLine("Quant-platform stand-in listening on http://127.0.0.1:{0}/ (Ctrl+C stops it)", port);
+            Console.WriteLine("Quant-platform stand-in listening on http://localhost:{0}/ (Ctrl+C stops it)", port);
             var stopped = new ManualResetEventSlim();
             Console.CancelKeyPress += (sender, e) =>
             {

@@ -1,4 +1,4 @@
-// Stands in for the quant-platform server: an HttpListener on 127.0.0.1 that answers the routes the client's
+// Stands in for the quant-platform server: an HttpListener on localhost that answers the routes the client's
 // StrategyDataService calls, in the envelope { success, code, data, message }, from QuantData.
 using System;
 using System.Collections.Generic;
@@ -35,7 +35,7 @@ namespace QuantServer
         public void Start(int port)
         {
             _listener = new HttpListener();
-            _listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
+            _listener.Prefixes.Add(string.Format("http://localhost:{0}/", port));
             _listener.Start();
             _ = AcceptAsync(_listener);
         }

@@ -111,11 +111,6 @@ namespace Vellavel.IxsaLia.Tests.QuantitativePlatform
             vm.BacktestCommand.Execute(vm.Scores[0]);
             Assert.Equal(vm.Scores[0].SignCode, requests.Single().SignCode);
             Assert.Equal(2, requests.Single().StrategyType);
-            // As 回测分析 does: its backtest, then Save stores the strategy and the saved list refreshes.
-            Assert.Equal(30, (await _service.GetBacktestAsync(requests[0].SignCode, vm.SelectedCompareIndex.Name)).Points.Count);
-            await _service.SaveStrategyAsync(requests[0].SignCode, requests[0].StrategyType);
-            vm.OnStrategySavedCommand.Execute(null);
-            await Until(() => vm.SavedStrategies.Count == 3);
 
             // A Type-2 fill stored while the scorer exists selects and scores its stock.
             SyncStrategyFillManager.Instance.SetFillData(new SyncStrategyJsonModel

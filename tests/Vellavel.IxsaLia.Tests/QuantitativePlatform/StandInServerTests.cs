@@ -19,7 +19,7 @@ namespace Vellavel.IxsaLia.Tests.QuantitativePlatform
         {
             int port = FreePort();
             _server.Start(port);
-            _service = new StrategyDataService(string.Format("http://127.0.0.1:{0}/", port));
+            _service = new StrategyDataService(string.Format("http://localhost:{0}/", port));
         }
 
         public static int FreePort()

@@ -13,7 +13,7 @@ namespace Vellavel.IxsaLia.DataManager.Apis
     {
         private readonly HttpClient _httpClient;
 
-        /// <param name="baseUrl">服务端地址，如 http://127.0.0.1:5080/；路由相对于它</param>
+        /// <param name="baseUrl">服务端地址，如 http://localhost:5080/；路由相对于它</param>
         public QuantitativePlatformApi(string baseUrl)
         {
             _httpClient = new HttpClient { BaseAddress = new Uri(baseUrl.EndsWith("/") ? baseUrl : baseUrl + "/") };

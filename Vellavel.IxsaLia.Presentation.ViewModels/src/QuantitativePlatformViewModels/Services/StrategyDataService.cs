@@ -16,11 +16,11 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.QuantitativePlatformViewModel
         /// </summary>
         public const string ServerUrlSetting = "VELLAVEL_SERVER_URL";
 
-        public const string DefaultServerUrl = "http://127.0.0.1:5080/";
+        public const string DefaultServerUrl = "http://localhost:5080/";
 
         private readonly QuantitativePlatformApi _api;
 
-        /// <param name="serverUrl">服务端地址；为 null 时取设置 VELLAVEL_SERVER_URL，未设置时为 http://127.0.0.1:5080/</param>
+        /// <param name="serverUrl">服务端地址；为 null 时取设置 VELLAVEL_SERVER_URL，未设置时为 http://localhost:5080/</param>
         public StrategyDataService(string serverUrl = null)
         {
             _api = new QuantitativePlatformApi(serverUrl ?? Environment.GetEnvironmentVariable(ServerUrlSetting) ?? DefaultServerUrl);

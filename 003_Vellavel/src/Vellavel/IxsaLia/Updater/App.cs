@@ -9,7 +9,7 @@ namespace Vellavel.IxsaLia.Updater
     {
         static App()
         {
-            // Hooked before anything loads an embedded assembly (Newtonsoft.Json).
+            // Hooked first, so an assembly not found beside the exe is looked up in the resolver's resource map.
             AssemblyResolver.RegisterResolver(true);
         }
 
