@@ -76,7 +76,7 @@ namespace Vellavel.IxsaLia.Tests.ViewModels
         }
 
         [Fact]
-        public void BeltevelGrid_SelectionMakesTheRowCurrent_OnceAfterAHeldKey()
+        public void Grids_SelectionMakesTheRowCurrent_OnceAfterAHeldKey()
         {
             var first = new Contract("600000", "浦发银行");
             var last = new Contract("600036", "招商银行");
@@ -85,10 +85,11 @@ namespace Vellavel.IxsaLia.Tests.ViewModels
             vm.SetSelectEntity(first);
             Assert.Same(first, _ui.CurrentContract);
 
-            // While an arrow key is held, rows pass by without becoming current; key-up reports the last.
+            // While an arrow key is held, rows selected in the grid (SelectedItem bound to SelectedRow, as in the
+            // other four grids) pass by without becoming current; key-up reports the last.
             vm.IgnoreSelectedChanged = true;
-            vm.SetSelectEntity(new Contract("000001", "平安银行"));
-            vm.SetSelectEntity(last);
+            vm.SelectedRow = new Contract("000001", "平安银行");
+            vm.SelectedRow = last;
             Assert.Same(first, _ui.CurrentContract);
             vm.OnContractChanged();
 

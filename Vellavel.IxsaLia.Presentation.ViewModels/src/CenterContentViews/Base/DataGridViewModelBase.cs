@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using Vellavel.IxsaLia.DataManager.Apis;
 using Vellavel.IxsaLia.Infrastructure.Events;
 using Vellavel.IxsaLia.Infrastructure.Events.CustomEvents;
@@ -13,6 +14,20 @@ namespace Vellavel.IxsaLia.Presentation.ViewModels.CenterContentViews.Base
         private object _selectedEntity;
 
         public bool IgnoreSelectedChanged { get; set; }
+
+        /// <summary>
+        /// 表格的行（合约），由使用表格的一方填充
+        /// </summary>
+        public ObservableCollection<IContent> Rows { get; } = new ObservableCollection<IContent>();
+
+        /// <summary>
+        /// 表格的选中行（绑定 SelectedItem），经 SetSelectEntity 交给ViewModel
+        /// </summary>
+        public object SelectedRow
+        {
+            get => _selectedEntity;
+            set => SetSelectEntity(value);
+        }
 
         /// <summary>
         /// 记下选中的行；IgnoreSelectedChanged 为 false 时立即切换当前合约
