@@ -480,7 +480,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                     {
                         XAxis.ZoomBy(0, ZoomFraction);
                         // With few values, the view is pinned to start at index 0.
-                        xVisibleRange.Min = 0;
+                        XAxis.VisibleRange.Min = 0;
                         return true;
                     }
                 }

@@ -23,7 +23,17 @@ namespace SciChart.Charting.Visuals.Axes
             _categorySource = categorySource;
         }
 
-        public IRange VisibleRange { get; set; } = new DoubleRange(0, 0);
+        private IRange _visibleRange;
+
+        /// <summary>
+        /// Until set, the first series' data range, as a chart first shows all its data; taken, and then
+        /// kept, on the first read that finds data.
+        /// </summary>
+        public IRange VisibleRange
+        {
+            get { return _visibleRange ?? (CategoryValues?.Count > 0 ? _visibleRange = DataRange : new DoubleRange(0, 0)); }
+            set { _visibleRange = value; }
+        }
 
         /// <summary>
         /// Over a series: its first to its last index. Without one the axis knows no data beyond

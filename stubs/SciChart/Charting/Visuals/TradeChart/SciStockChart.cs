@@ -2,11 +2,15 @@
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Windows.Controls;
+using System.Windows.Input;
+using SciChart.Charting.ChartModifiers;
 using SciChart.Charting.Visuals.Axes;
 using SciChart.Charting.Visuals.RenderableSeries;
 using SciChart.Core.Extensions;
 using SciChart.Core.Framework;
+using SciChart.Core.Utility.Mouse;
 
 namespace SciChart.Charting.Visuals.TradeChart
 {
@@ -18,9 +22,39 @@ namespace SciChart.Charting.Visuals.TradeChart
         public SciStockChart()
         {
             XAxis = new ChartAxis(this);
+            // A series added to the chart is measured against the chart's X axis.
+            RenderableSeries.CollectionChanged += (sender, e) =>
+            {
+                foreach (var series in e.NewItems?.OfType<CandlestickRenderableSeries>() ?? Enumerable.Empty<CandlestickRenderableSeries>())
+                {
+                    series.XAxis = XAxis;
+                }
+            };
+            // Once loaded, the modifier gets the chart's DataContext and the chart as its surface (so it
+            // attaches); unloaded, it detaches.
+            Loaded += (sender, e) =>
+            {
+                if (ChartModifier != null)
+                {
+                    ChartModifier.DataContext = DataContext;
+                    ChartModifier.ParentSurface = this;
+                }
+            };
+            Unloaded += (sender, e) =>
+            {
+                if (ChartModifier != null)
+                {
+                    ChartModifier.ParentSurface = null;
+                }
+            };
         }
 
         public ObservableCollection<IRenderableSeries> RenderableSeries { get; } = new ObservableCollection<IRenderableSeries>();
+
+        /// <summary>
+        /// The modifier that reacts to input on this chart.
+        /// </summary>
+        public ChartModifierBase ChartModifier { get; set; }
 
         public IAxis XAxis { get; }
 
@@ -54,6 +88,20 @@ namespace SciChart.Charting.Visuals.TradeChart
                 {
                     series.YAxis.VisibleRange.SetMinMax(low, high);
                 }
+            }
+        }
+
+        /// <summary>
+        /// The wheel goes to the modifier with its delta.
+        /// </summary>
+        protected override void OnMouseWheel(MouseWheelEventArgs e)
+        {
+            base.OnMouseWheel(e);
+            if (ChartModifier != null)
+            {
+                var args = new ModifierMouseArgs(e.Delta);
+                ChartModifier.OnModifierMouseWheel(args);
+                e.Handled = args.Handled;
             }
         }
 
