@@ -97,7 +97,7 @@ namespace Vellavel.IxsaLia.Updater.Services
 
             try
             {
-                var process = Process.Start(new ProcessStartInfo
+                using var process = Process.Start(new ProcessStartInfo
                 {
                     FileName = installerPath,
                     Arguments = ResourceStrings.GetString31() + Path.GetDirectoryName(GetExePath()) + ResourceStrings.GetString32(),
