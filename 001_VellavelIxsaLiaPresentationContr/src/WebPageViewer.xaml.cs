@@ -403,7 +403,8 @@ namespace Vellavel.IxsaLia.Presentation.Controls
 
         /// <summary>
         /// Does nothing until the browser is initialized. In HtmlMode the argument is passed to
-        /// LoadHtml as markup rather than loaded as an address.
+        /// LoadHtml as markup rather than loaded as an address; the blank page is always loaded as
+        /// an address.
         /// </summary>
         private void InnerLoad(string url)
         {
@@ -411,7 +412,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls
             {
                 return;
             }
-            if (HtmlMode)
+            if (HtmlMode && url != BlankUrl)
             {
                 _cefSharpWebBrowser.LoadHtml(url, false);
             }

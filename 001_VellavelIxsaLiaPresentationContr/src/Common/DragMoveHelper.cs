@@ -235,9 +235,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common
                 if (parent == null)
                     return;
                 Vector v = Mouse.GetPosition(parent) - _lastMousePoint.Value;
-                if (v.X.IsZero() && v.Y.IsZero())
+                // Once the element has moved, an axis back at its start coordinate is placed too,
+                // so the element returns to its start position on that axis.
+                if (v.X.IsZero() && v.Y.IsZero() && !_lastIsMoving)
                     return;
-                if (!v.X.IsZero())
+                if (!v.X.IsZero() || _lastIsMoving)
                 {
                     double newX = _lastPoint.Value.X + v.X;
                     // Example: canvas 800 wide with an element 300 wide turns newX 600 into 500.
@@ -248,7 +250,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common
                     Canvas.SetLeft(element, finalX);
                     _lastIsMoving = true;
                 }
-                if (!v.Y.IsZero())
+                if (!v.Y.IsZero() || _lastIsMoving)
                 {
                     double newY = _lastPoint.Value.Y + v.Y;
                     double finalY = Math.Max(0, Math.Min(newY, parent.ActualHeight - element.ActualHeight));

@@ -222,11 +222,12 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             }
 
             //绑定事件
-            _isDefaultSelected = true;
-            // Preselects the first suggestion so Enter can submit it without arrow keys. The flag
-            // set above keeps this from replacing what the user typed.
-            _suggestionList.SelectedIndex = 0;
             OnApplyElements();
+            // Preselects the first suggestion so Enter can submit it without arrow keys. The flag
+            // keeps this from replacing what the user typed; with no suggestions nothing is
+            // selected, so it is not set.
+            _isDefaultSelected = _suggestionList.Items.Count > 0;
+            _suggestionList.SelectedIndex = 0;
         }
 
         private void OnApplyElements()
@@ -295,7 +296,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             // selected again. It is marked as a default so it does not overwrite the text.
             if (_suggestionList.SelectedItem == null)
             {
-                _isDefaultSelected = true;
+                _isDefaultSelected = _suggestionList.Items.Count > 0;
                 _suggestionList.SelectedIndex = 0;
             }
 

@@ -41,11 +41,12 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             set
             {
                 // The old handle is unhooked before the new one is hooked, so only the current
-                // handle starts drags; null leaves no separate handle.
+                // handle starts drags; null leaves no separate handle, and a shown child is then
+                // the handle.
                 if (ReferenceEquals(_dragHandle, value)) return;
-                DetachHandleEvents(_dragHandle);
+                DetachHandleEvents(_dragHandle ?? _child);
                 _dragHandle = value;
-                AttachHandleEvents(_dragHandle);
+                AttachHandleEvents(_dragHandle ?? (_isShow ? _child : null));
             }
         }
 
@@ -111,8 +112,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
 
             AddVisualChild(_child);
             ApplyTransformToChild(_child);
-            // The child always gets mouse handlers here, whatever DragHandle is set to.
-            AttachHandleEvents(_child);
+            // The child gets mouse handlers here only when no DragHandle is set; a handle is
+            // hooked by the DragHandle setter.
+            if (_dragHandle == null)
+                AttachHandleEvents(_child);
             UpdateLayer();
 
             _isShow = true;
@@ -132,7 +135,8 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             }
 
             // Teardown reverses Show: handlers, then the transform, then the visual child.
-            DetachHandleEvents(_child);
+            if (_dragHandle == null)
+                DetachHandleEvents(_child);
 
             RestoreChildTransform(_child);
 
@@ -219,8 +223,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
             base.OnRenderSizeChanged(sizeInfo);
-            // Clamping again on resize keeps the panel in view when the adorned area shrinks.
-            ClampOffsets();
+            // Clamping again on resize keeps the panel in view when the adorned area shrinks; a
+            // removed child is not in the tree and is left alone.
+            if (_isShow)
+                ClampOffsets();
         }
 
         private void ClampOffsets()
@@ -323,8 +329,12 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
 
             // 设置新 Child
             _child = newChild ?? throw new ArgumentNullException(nameof(newChild));
-            ApplyTransformToChild(_child);
-            AddVisualChild(_child);
+            // While hidden, Show adds the new child and its transform.
+            if (_isShow)
+            {
+                ApplyTransformToChild(_child);
+                AddVisualChild(_child);
+            }
 
             // The handle follows the new child only when it was unset or was the old child; a
             // separate custom handle is kept.
@@ -354,7 +364,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             return finalSize;
         }
 
-        protected override int VisualChildrenCount => 1;
+        protected override int VisualChildrenCount => _isShow ? 1 : 0;
 
         protected override Visual GetVisualChild(int index) => _child;
         #endregion

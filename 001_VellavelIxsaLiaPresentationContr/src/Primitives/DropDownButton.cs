@@ -35,9 +35,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
-            // Requires the template to contain a Popup named PART_Popup; handlers are attached to
-            // it unconditionally.
+            // Handlers are attached to the template's Popup named PART_Popup; a template without
+            // one leaves the button without a drop-down.
             popup = GetTemplateChild("PART_Popup") as Popup;
+            if (popup == null)
+                return;
             popup.Closed += Popup_Closed;
             popup.Opened += Popup_Opened;
 

@@ -142,7 +142,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
                             _dragSource.ReleaseMouseCapture();
                         }
                         // Cleared only after RemoveDragAdorner, which needs _dragSource to find
-                        // the window and detach the move handler.
+                        // the window and detach the drag-over handler.
                         _dragSource = null;
                         _dragData = null;
                     }
@@ -174,20 +174,21 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
                     window.Content as UIElement ?? rootVisual as UIElement,
                     dragElement,
                     0.7, // Opacity 0.7 (70% visible)
-                    0, // Will be updated on mouse move
-                    0  // Will be updated on mouse move
+                    0, // Will be updated on drag over
+                    0  // Will be updated on drag over
                 );
                 
                 // Set initial position
                 Point mousePosition = Mouse.GetPosition(window);
-                // Same offset as the move handler: a mouse at (100, 50) places the preview at (80,
+                // Same offset as the drag-over handler: a mouse at (100, 50) places the preview at (80,
                 // 40). This first position is not clamped to zero.
                 _dragAdorner.UpdatePosition(mousePosition.X - 20, mousePosition.Y - 10);
                 
                 _adornerLayer.Add(_dragAdorner);
                 
-                // Add window mouse move handler to update adorner position
-                window.PreviewMouseMove += OnWindowPreviewMouseMove;
+                // Mouse moves are not raised during DoDragDrop's loop, so the preview follows the
+                // window's drag-over events instead
+                window.PreviewDragOver += OnWindowPreviewDragOver;
             }
         }
 
@@ -195,11 +196,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
         {
             if (_dragAdorner != null && _adornerLayer != null)
             {
-                // Remove window mouse move handler
+                // Remove window drag-over handler
                 Window window = Window.GetWindow(_dragSource);
                 if (window != null)
                 {
-                    window.PreviewMouseMove -= OnWindowPreviewMouseMove;
+                    window.PreviewDragOver -= OnWindowPreviewDragOver;
                 }
                 
                 _adornerLayer.Remove(_dragAdorner);
@@ -208,7 +209,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             }
         }
 
-        private static void OnWindowPreviewMouseMove(object sender, MouseEventArgs e)
+        private static void OnWindowPreviewDragOver(object sender, DragEventArgs e)
         {
             // Update adorner position to follow mouse
             if (_dragAdorner != null)

@@ -18,8 +18,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
         /// </summary>
         public IndexDataGridColumn()
         {
-            ElementStyle = GetDefaultElementStyle() as Style;
-            HeaderStyle = GetDefaultHeaderStyle() as Style;
+            if (GetDefaultElementStyle() is Style elementStyle)
+                ElementStyle = elementStyle;
+            if (GetDefaultHeaderStyle() is Style headerStyle)
+                HeaderStyle = headerStyle;
             Header = DefaultHeader;
         }
 

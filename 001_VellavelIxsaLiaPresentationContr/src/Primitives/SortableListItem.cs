@@ -106,12 +106,12 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
 
         /// <summary>
         /// Hit-tests under the pointer and walks up the visual tree to the containing item; no item
-        /// under the pointer hides the slot marker.
+        /// under the pointer hides the slot marker. A drag that never started shows no marker.
         /// </summary>
         private void UpdateSlotLocation()
         {
             var listBox = _itemHost;
-            if (listBox is null) {
+            if (listBox is null || _adorner is null) {
                 return;
             }
 

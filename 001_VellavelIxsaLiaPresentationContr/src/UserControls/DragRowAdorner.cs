@@ -48,6 +48,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             rectangle.RenderTransform = _transform;
             // The rectangle ignores hit tests, so elements under the pointer still get them.
             _child = rectangle;
+            AddVisualChild(_child);
 
             // Calculate offset from mouse position to row start
             var ui = visual as UIElement;

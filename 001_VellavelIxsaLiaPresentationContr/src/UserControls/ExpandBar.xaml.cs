@@ -136,7 +136,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
                 {
                     second.Width = new GridLength(second.MinWidth);
                 }
-                SaveWidthHabit(first, second);
+                // As on a click, only the bar named after UserHabitType.RightPanelWidth saves it.
+                if (Name == UserHabitType.RightPanelWidth.ToString())
+                {
+                    SaveWidthHabit(first, second);
+                }
             }));
         }
 

@@ -29,6 +29,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             // set value fires OnPlacementChanged.
             SetContent(Placement);
             Loaded += FoldControl_Loaded;
+            Unloaded += FoldControl_Unloaded;
             Checked += OnCheckChanged;
             Unchecked += OnCheckChanged;
 
@@ -93,8 +94,23 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             var hotKeyService = ServiceManager.Instance.GetService<IHotKeyService>();
             // With no hot-key service registered, the arrow keys never hide the button.
             if (hotKeyService == null) { return; }
+            // Removed first, so hooking again on Loaded never adds a second handler.
+            hotKeyService.PreviewKeyDown -= OnKeyDownUpChanged;
             hotKeyService.PreviewKeyDown += OnKeyDownUpChanged;
+            hotKeyService.PreviewKeyUP -= OnKeyDownUpChanged;
             hotKeyService.PreviewKeyUP += OnKeyDownUpChanged;
+        }
+
+        /// <summary>
+        /// Unhooked while off screen, so the shared service does not keep a closed control alive;
+        /// Loaded hooks it again.
+        /// </summary>
+        private void FoldControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var hotKeyService = ServiceManager.Instance.GetService<IHotKeyService>();
+            if (hotKeyService == null) { return; }
+            hotKeyService.PreviewKeyDown -= OnKeyDownUpChanged;
+            hotKeyService.PreviewKeyUP -= OnKeyDownUpChanged;
         }
 
         /// <summary>
@@ -115,6 +131,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             {
                 _cdWidth = FoldElement.ActualWidth;
             }
+            SetKeyEventHandle();
         }
     }
 }

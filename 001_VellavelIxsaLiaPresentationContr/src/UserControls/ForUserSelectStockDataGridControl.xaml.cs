@@ -53,10 +53,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             Loaded += StockDataGridControl_Loaded;
             Unloaded += (s, e) =>
             {
-                // Index and offset are saved only when a row is selected; the offset is -1 when no
-                // scroll viewer has been found yet.
+                // Index and offset are saved only when a row is selected; the scroll viewer is looked
+                // up here if no sort event has found it yet, and the offset is -1 without one.
                 if (StockGrid.SelectedIndex >= 0)
                 {
+                    if (_scrollViewer == null) GetScrollViewer();
                     _lastSelectedIndex = StockGrid.SelectedIndex;
                     _lastSelectedOffset = _scrollViewer?.VerticalOffset ?? -1;
                 }

@@ -68,14 +68,13 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             set
             {
                 pageIndex = value;
-                // Tested first, so with a single page, page 1 disables Next and Last rather than
-                // First and Prev.
+                // Tested first; with a single page, page 1 disables all four.
                 if (value == MaxPage)
                 {
                     BtnNext.IsEnabled = false;
                     BtnLast.IsEnabled = false;
-                    BtnFirst.IsEnabled = true;
-                    BtnPrev.IsEnabled = true;
+                    BtnFirst.IsEnabled = value > 1;
+                    BtnPrev.IsEnabled = value > 1;
                 }
                 else if (value == 1 && Total > 1)
                 {
@@ -171,6 +170,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
 
         private void BtnGo_Click(object sender, RoutedEventArgs e)
         {
+            // An empty jump box (at first, or after the last jump) goes nowhere.
+            if (!int.TryParse(TxtPageGo.Text.Trim(), out _))
+            {
+                return;
+            }
             PageIndex = GoPageIndex;
             OnPagingCommand?.Invoke(PagingEnumCommand.Go);
             // Cleared only after the command, so a handler reading GoPageIndex still sees the

@@ -225,7 +225,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 var vs = sMin + ptr;
                 var ve = sMax + ptr;
                 var s = XAxis.GetCoordinate(xValues[(int)vs] as IComparable);
-                var e = XAxis.GetCoordinate(xValues[(int)ve] as IComparable); // 横坐标转纵坐标
+                // Past the last bar there is no coordinate to read, so e takes s and the fixed step
+                // below runs.
+                var e = ve <= xValues.Count - 1 ? XAxis.GetCoordinate(xValues[(int)ve] as IComparable) : s; // 横坐标转纵坐标
                 // When the new window collapses to one pixel or runs past the last bar, a fixed
                 // step is used instead. Exactly 120 becomes 60, 60 becomes 30, and 30 or less
                 // becomes the whole series. Any other max is set back unchanged, starting from 0.
@@ -417,9 +419,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
         {
             // The default is captured only while the view is unzoomed. This keeps a zoomed range
             // from overwriting the view that Escape returns to.
+            // A copy is kept, because the zoom steps change the live range in place.
             if (!_isZoom)
             {
-                _defaultXVisibleRange = defaultRange;
+                _defaultXVisibleRange = defaultRange == null ? null : new DoubleRange(defaultRange.Min.ToDouble(), defaultRange.Max.ToDouble());
             }
         }
 

@@ -42,9 +42,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
 
             var cols = contract.Row.Table.Columns.Cast<DataColumn>().Select(m=>m.ColumnName).ToList();
             var content_v = cols.FindIndex(m => m == "NowV");
-            // An index of 0 counts as missing too, because the test is <= 0; a NowV column in the
-            // first position is never read.
-            if (content_v <= 0)
+            if (content_v < 0)
             {
                 return "";
             }
@@ -65,7 +63,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
 
             // Only OldNowV is checked here; ContractId and OldContractId are indexed without a
             // check, so the table must contain both columns.
-            if (oldNowVIndex <= 0)
+            if (oldNowVIndex < 0)
             {
                 return 0;
             }

@@ -40,8 +40,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
 
             var cols = contract.Row.Table.Columns.Cast<DataColumn>().Select(m => m.ColumnName).ToList();
             int index = cols.FindIndex(m => m == "UpDown");
-            // Index 0 is treated as absent as well, so UpDown cannot be the first column.
-            if (index <= 0)
+            if (index < 0)
             {
                 return "";
             }
@@ -63,16 +62,16 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
 
             var cols = contract.Row.Table.Columns.Cast<DataColumn>().Select(m => m.ColumnName).ToList();
             var oldcol = cols.FindIndex(m => m == "OldUpDown");
-            // A missing OldUpDown column, or one in the first position, returns 0 and leaves the
-            // row untouched.
-            if (oldcol <= 0)
+            // A missing OldUpDown column returns 0 and leaves the row untouched.
+            if (oldcol < 0)
             {
                 return 0;
             }
-            // A null old value returns 0 without writing the new one, so this cell stays DBNull
-            // and never gets a stored value from here.
+            // A null old value stores the new one and returns 0, so the next update has a value to
+            // compare against.
             if (contract.Row.ItemArray[oldcol] is DBNull)
             {
+                contract.Row[oldcol] = value;
                 return 0;
             }
             var oldV = Convert.ToDouble(contract.Row.ItemArray[oldcol]);

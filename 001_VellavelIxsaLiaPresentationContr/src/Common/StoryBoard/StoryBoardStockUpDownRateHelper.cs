@@ -39,8 +39,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
 
             var cols = contract.Row.Table.Columns.Cast<DataColumn>().Select(m => m.ColumnName).ToList();
             int index = cols.FindIndex(m => m == "UpDownRate");
-            // The test is <= 0, so an UpDownRate column in the first position counts as missing.
-            if (index <= 0)
+            if (index < 0)
             {
                 return "";
             }
@@ -62,15 +61,16 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
 
             var cols = contract.Row.Table.Columns.Cast<DataColumn>().Select(m => m.ColumnName).ToList();
             var oldcol = cols.FindIndex(m => m == "OldUpDownRate");
-            // Returns 0 without writing when OldUpDownRate is missing or is the first column.
-            if (oldcol <= 0)
+            // Returns 0 without writing when OldUpDownRate is missing.
+            if (oldcol < 0)
             {
                 return 0;
             }
-            // A DBNull old rate is never overwritten here, so such a row always reports 0 as the
-            // previous rate.
+            // A DBNull old rate takes the new rate and reports 0, so the next update compares
+            // against it.
             if (contract.Row.ItemArray[oldcol] is DBNull)
             {
+                contract.Row[oldcol] = value;
                 return 0;
             }
             // Throws if the stored object cannot be converted to a number.

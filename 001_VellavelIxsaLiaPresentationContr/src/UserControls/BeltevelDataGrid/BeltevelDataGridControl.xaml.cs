@@ -46,7 +46,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.BeltevelDataGrid
             // Unsubscribing before subscribing keeps OnSortEvent registered once. The filter
             // admits only sort events on the BeltevelDataGrid channel.
             EventAggregator.Instance.GetEvent<SortEvent>().Unsubscribe(OnSortEvent);
-            EventAggregator.Instance.GetEvent<SortEvent>().Subscribe(OnSortEvent, ThreadOption.UIThread, keepSubscriberReferenceAlive: true, messageFilter: messageType => messageType == MessageChannel.BeltevelDataGrid);
+            EventAggregator.Instance.GetEvent<SortEvent>().Subscribe(OnSortEvent, ThreadOption.UIThread, keepSubscriberReferenceAlive: false, messageFilter: messageType => messageType == MessageChannel.BeltevelDataGrid);
             // Detaching before attaching keeps a single Loaded handler.
             this.Loaded -= StockDataGridControl_Loaded;
             this.Loaded += StockDataGridControl_Loaded;

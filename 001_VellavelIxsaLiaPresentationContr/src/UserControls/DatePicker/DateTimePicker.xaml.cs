@@ -55,9 +55,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
             var dttime = new DateTimeView(TimeTxtBlock.Text, TimeFormat,StartValue,EndValue);
             dttime.DateTimeOK += dateTimeStr =>
             {
-                // Convert.ToDateTime parses with the current culture and throws FormatException on
-                // text it cannot read.
-                TimeValue = Convert.ToDateTime(dateTimeStr);
+                // Parsed with the current culture; the empty text that closing hands back when no
+                // value was set leaves TimeValue unchanged.
+                if (DateTime.TryParse(dateTimeStr, out DateTime value))
+                    TimeValue = value;
                 PopChioce.IsOpen = false;
             };
             PopChioce.Child = dttime;

@@ -31,7 +31,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
             : this()
         {
             // Kept verbatim: it is parsed on load for the initial time and handed back unchanged
-            // on close, so it must be text Convert.ToDateTime accepts.
+            // on close; empty text (a picker with no value yet) leaves the fields at 00.
             _formerDateTimeStr = txt;
             TimeFormat = timeFormat;
             StartValue = startValue;
@@ -70,7 +70,8 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
         {
             // Only the time of day is copied into the fields; the calendar selection is not set
             // from this value.
-            DateTime dt = Convert.ToDateTime(_formerDateTimeStr);
+            if (!DateTime.TryParse(_formerDateTimeStr, out DateTime dt))
+                return;
             textBlockhh.Text = dt.Hour.ToString().PadLeft(2, '0');
             textBlockmm.Text = dt.Minute.ToString().PadLeft(2, '0');
             textBlockss.Text = dt.Second.ToString().PadLeft(2, '0');
