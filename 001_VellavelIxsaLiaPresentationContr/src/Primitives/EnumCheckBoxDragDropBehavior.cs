@@ -180,8 +180,8 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
                 
                 // Set initial position
                 Point mousePosition = Mouse.GetPosition(window);
-                // Same offset as the drag-over handler: a mouse at (100, 50) places the preview at (80,
-                // 40). This first position is not clamped to zero.
+                // Same offset as the drag-over handler: a mouse at (100, 50) places the preview at
+                // (80, 40). This first position is not clamped to zero.
                 _dragAdorner.UpdatePosition(mousePosition.X - 20, mousePosition.Y - 10);
                 
                 _adornerLayer.Add(_dragAdorner);
