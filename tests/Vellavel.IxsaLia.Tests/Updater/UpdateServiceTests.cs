@@ -110,15 +110,15 @@ namespace Vellavel.IxsaLia.Tests.Updater
             service.DownloadProgressChanged += (received, total, percent) => { lock (progress) progress.Add(percent); };
 
             var path = await service.DownloadInstallerAsync(_baseUrl + "files/setup-2.0.1.exe");
-            Assert.Equal(Path.Combine(TempPaths.A(), "setup-2.0.1.exe"), path);
+            Assert.Equal(Path.Combine(TempPaths.GetDownloadDirectory(), "setup-2.0.1.exe"), path);
             Assert.Equal(payload, File.ReadAllBytes(path));
             Assert.NotEmpty(progress);
 
             var unnamed = await service.DownloadInstallerAsync(_baseUrl + "files/");
-            Assert.Equal(Path.Combine(TempPaths.A(), "setup.exe"), unnamed);
+            Assert.Equal(Path.Combine(TempPaths.GetDownloadDirectory(), "setup.exe"), unnamed);
 
             service.CleanupTempFiles();
-            Assert.False(Directory.Exists(TempPaths.A()));
+            Assert.False(Directory.Exists(TempPaths.GetDownloadDirectory()));
         }
 
         [Fact]

@@ -51,7 +51,7 @@ namespace Vellavel.IxsaLia.Updater.Services
         public async Task<string> DownloadInstallerAsync(string downloadUrl)
         {
             // 创建临时目录
-            string tempDir = TempPaths.A();
+            string tempDir = TempPaths.GetDownloadDirectory();
             if (!Directory.Exists(tempDir))
                 Directory.CreateDirectory(tempDir);
 
@@ -214,7 +214,7 @@ namespace Vellavel.IxsaLia.Updater.Services
         {
             try
             {
-                string tempDir = TempPaths.A();
+                string tempDir = TempPaths.GetDownloadDirectory();
                 if (Directory.Exists(tempDir))
                 {
                     Directory.Delete(tempDir, true);
