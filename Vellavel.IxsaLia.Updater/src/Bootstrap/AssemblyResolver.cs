@@ -18,7 +18,7 @@ namespace Bootstrap
             { ResourceStrings.GetString26(), ResourceStrings.GetString27() }
         };
 
-        private static Dictionary<string, string> _embeddedResourcesCompressed = new Dictionary<string, string>();
+        private static Dictionary<string, string> _embeddedSymbols = new Dictionary<string, string>();
         private static int _resolveAssemblyHookInstalled;
 
         private static string GetCultureName(System.Globalization.CultureInfo culture) 
@@ -32,9 +32,7 @@ namespace Bootstrap
 
         private static Assembly FindLoadedAssembly(AssemblyName assemblyName) 
         {
-            AppDomain domain = AppDomain.CurrentDomain;
-            Assembly[] assemblies = domain.GetAssemblies(); 
-            foreach (var assembly in assemblies)
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
                 var loadedName = assembly.GetName();
                 if (string.Equals(loadedName.Name, assemblyName.Name, StringComparison.InvariantCultureIgnoreCase) && 
@@ -138,14 +136,13 @@ namespace Bootstrap
                 }
             }
 
-            Assembly assembly;
-            assembly = FindLoadedAssembly(assemblyName);
+            Assembly assembly = FindLoadedAssembly(assemblyName);
             if (assembly != null)
             { 
                 return assembly; 
             }
 
-            assembly = LoadFromResources(_embeddedResources, _embeddedResourcesCompressed, assemblyName);
+            assembly = LoadFromResources(_embeddedResources, _embeddedSymbols, assemblyName);
             if (assembly == null)
             {
                 lock (_lock) 
@@ -169,14 +166,8 @@ namespace Bootstrap
 
             if (enable)
             {
-                AppDomain domain = AppDomain.CurrentDomain;
-                domain.AssemblyResolve += HandlerHolder.Handler ?? (HandlerHolder.Handler = new ResolveEventHandler(ResolveAssembly));
+                AppDomain.CurrentDomain.AssemblyResolve += ResolveAssembly;
             }
-        }
-
-        private static class HandlerHolder
-        {
-            public static ResolveEventHandler Handler;
         }
     }
 }
