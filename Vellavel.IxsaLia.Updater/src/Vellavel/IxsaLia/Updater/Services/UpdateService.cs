@@ -100,7 +100,7 @@ namespace Vellavel.IxsaLia.Updater.Services
                 using var process = Process.Start(new ProcessStartInfo
                 {
                     FileName = installerPath,
-                    Arguments = ResourceStrings.GetString31() + Path.GetDirectoryName(GetExePath()) + ResourceStrings.GetString32(),
+                    Arguments = ResourceStrings.GetString31() + Path.GetDirectoryName(GetClientExePath()) + ResourceStrings.GetString32(),
                     UseShellExecute = true
                 });
 
@@ -182,7 +182,7 @@ namespace Vellavel.IxsaLia.Updater.Services
         /// </summary>
         public void LaunchClient()
         {
-            string clientPath = GetExePath();
+            string clientPath = GetClientExePath();
             if (File.Exists(clientPath))
             {
                 Process.Start(new ProcessStartInfo
@@ -198,7 +198,7 @@ namespace Vellavel.IxsaLia.Updater.Services
         /// </summary>
         public string GetCurrentClientVersion()
         {
-            string clientPath = GetExePath();
+            string clientPath = GetClientExePath();
             if (File.Exists(clientPath))
             {
                 return FileVersionInfo.GetVersionInfo(clientPath).FileVersion ?? ResourceStrings.GetString19();
@@ -230,7 +230,7 @@ namespace Vellavel.IxsaLia.Updater.Services
         /// 获取客户端可执行文件路径
         /// 优先顺序：1. 已获取的路径  2. 注册表 InstallPath  3. 当前更新器所在目录
         /// </summary>
-        private string GetExePath()
+        private string GetClientExePath()
         {
             // 优先使用已获取的路径
             if (!string.IsNullOrEmpty(_clientInstallPath))
