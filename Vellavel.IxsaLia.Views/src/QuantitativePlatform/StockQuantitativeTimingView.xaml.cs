@@ -26,7 +26,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
         /// <summary>
         /// 折线图开始日期，结束日期变化时，（避免开始日期大于等于结束日期时候产生循环变化）锁定
         /// </summary>
-        private bool _timeRangChanging = false;
+        private bool _timeRangeChanging = false;
 
         public StockQuantitativeTimingView()
         {
@@ -104,7 +104,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
         private void TimeOnChanged(object sender, SelectionChangedEventArgs e)
         {
             // 如果正在调整日期，忽略本次事件
-            if (_timeRangChanging)
+            if (_timeRangeChanging)
             {
                 return;
             }
@@ -132,7 +132,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
                 // makes that nested call return at once instead of re-checking and adjusting a
                 // second time. The finally block clears it even if a setter throws, so later
                 // changes are not silently ignored.
-                _timeRangChanging = true;
+                _timeRangeChanging = true;
                 try
                 {
                     // 如果是开始日期控件触发的变化，调整结束日期为开始日期后一天
@@ -153,7 +153,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
                 }
                 finally
                 {
-                    _timeRangChanging = false;
+                    _timeRangeChanging = false;
                 }
             }
         }

@@ -15,7 +15,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
     public partial class StrategyQuantificationPlatformView : UserControl
     {
         private readonly StrategyQuantificationPlatformViewModel _viewModel;
-        private bool _timeRangChanging;
+        private bool _timeRangeChanging;
         private Popup _currentOptionPopup;
         private ToggleButton _currentOptionPopupButton;
 
@@ -231,15 +231,15 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
         {
             // Suppresses TimeOnChanged while both dates are set, so the ordering rule does not act
             // on a half-updated pair.
-            _timeRangChanging = true;
+            _timeRangeChanging = true;
             startTimeBox.SelectedDate = dateTime;
             endTimeBox.SelectedDate = timeNow;
-            _timeRangChanging = false;
+            _timeRangeChanging = false;
         }
 
         private void TimeOnChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (_timeRangChanging)
+            if (_timeRangeChanging)
                 return;
 
             // A picker that was just cleared is left as it is, with no correction.
@@ -255,7 +255,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
 
             // Raised around the corrective assignment so the change it causes does not re-enter
             // this handler.
-            _timeRangChanging = true;
+            _timeRangeChanging = true;
             try
             {
                 // Keeps the start at least one day before the end. The picker just edited keeps
@@ -276,7 +276,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
             }
             finally
             {
-                _timeRangChanging = false;
+                _timeRangeChanging = false;
             }
         }
     }
