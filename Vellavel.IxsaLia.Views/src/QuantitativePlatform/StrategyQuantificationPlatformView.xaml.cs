@@ -19,7 +19,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
         private Popup _currentOptionPopup;
         private ToggleButton _currentOptionPopupButton;
 
-        public RoutedCommand OpenOptionDialogCommad { get; }
+        public RoutedCommand OpenOptionDialogCommand { get; }
 
         public StrategyQuantificationPlatformView()
         {
@@ -29,10 +29,10 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
             startTimeBox.DisplayDateStart = new DateTime(2018, 1, 1);
             endTimeBox.DisplayDateStart = new DateTime(2018, 1, 1);
             InitCollectionSource();
-            OpenOptionDialogCommad = new RoutedCommand(nameof(OpenOptionDialog), typeof(StrategyQuantificationPlatformView));
+            OpenOptionDialogCommand = new RoutedCommand(nameof(OpenOptionDialog), typeof(StrategyQuantificationPlatformView));
             // Bound on the view so command sources inside it reach OpenOptionDialog through
             // routing.
-            CommandBindings.Add(new CommandBinding(OpenOptionDialogCommad, OpenOptionDialog));
+            CommandBindings.Add(new CommandBinding(OpenOptionDialogCommand, OpenOptionDialog));
         }
 
         private void OpenOptionDialog(object sender, ExecutedRoutedEventArgs e)
