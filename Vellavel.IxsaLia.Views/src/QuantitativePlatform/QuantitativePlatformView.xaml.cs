@@ -158,11 +158,11 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
         /// <summary>
         /// 接收交易模块的跳转请求
         /// </summary>
-        private void OnSwitchToStrategyTab(int obj)
+        private void OnSwitchToStrategyTab(int targetIndex)
         {
-            Logger.WriteLineInfo(string.Format("[QuantitativePlatformView] 收到SwitchToStrategyTabEvent事件, obj={0}", obj));
+            Logger.WriteLineInfo(string.Format("[QuantitativePlatformView] 收到SwitchToStrategyTabEvent事件, obj={0}", targetIndex));
             // The event payload is used directly as the sidebar Tag index.
-            SwitchSidebarTab(obj);
+            SwitchSidebarTab(targetIndex);
         }
 
         /// <summary>

@@ -110,7 +110,7 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
             }
 
             // 获取触发事件的控件
-            if (sender is DatePicker datePickerBegin && !datePickerBegin.SelectedDate.HasValue)
+            if (sender is DatePicker datePicker && !datePicker.SelectedDate.HasValue)
             {
                 return;
             }

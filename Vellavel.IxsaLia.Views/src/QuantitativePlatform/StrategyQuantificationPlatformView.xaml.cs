@@ -227,13 +227,13 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
             }
         }
 
-        private void SetTimeRange(DateTime dateTime, DateTime timeNow)
+        private void SetTimeRange(DateTime startDate, DateTime endDate)
         {
             // Suppresses TimeOnChanged while both dates are set, so the ordering rule does not act
             // on a half-updated pair.
             _timeRangeChanging = true;
-            startTimeBox.SelectedDate = dateTime;
-            endTimeBox.SelectedDate = timeNow;
+            startTimeBox.SelectedDate = startDate;
+            endTimeBox.SelectedDate = endDate;
             _timeRangeChanging = false;
         }
 
