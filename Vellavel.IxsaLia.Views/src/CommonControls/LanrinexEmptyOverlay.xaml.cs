@@ -49,7 +49,7 @@ namespace Vellavel.IxsaLia.Views.CommonControls
 		/// </summary>
 		public static readonly DependencyProperty ActionButtonCommandProperty =
 			DependencyProperty.Register("ActionButtonCommand", typeof(ICommand), typeof(LanrinexEmptyOverlay),
-				new PropertyMetadata((PropertyChangedCallback)null));
+				new PropertyMetadata(null));
 
 		/// <summary>
 		/// 操作按钮可见性

@@ -16,14 +16,14 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
         private void CloseSignalSellPopup_Click(object sender, RoutedEventArgs e)
         {
             // With no enclosing Popup found, the click does nothing.
-            var popup = Utility.FindParent<System.Windows.Controls.Primitives.Popup>(sender as DependencyObject);
+            var popup = Utility.FindParent<Popup>(sender as DependencyObject);
             if (popup != null)
             {
                 // After closing, the toggle that anchors the popup is unchecked so its state
                 // matches.
                 popup.IsOpen = false;
                 // 同步把外部的 ToggleButton 取消选中（如果存在）
-                if (popup.PlacementTarget is System.Windows.Controls.Primitives.ToggleButton tb)
+                if (popup.PlacementTarget is ToggleButton tb)
                     tb.IsChecked = false;
             }
         }

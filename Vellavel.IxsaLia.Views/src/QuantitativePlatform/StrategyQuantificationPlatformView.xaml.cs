@@ -52,9 +52,8 @@ namespace Vellavel.IxsaLia.Views.QuantitativePlatform
                 return;
             }
 
-            var popupType = vm.PopupType;
             // Any other PopupType value opens nothing.
-            switch (popupType)
+            switch (vm.PopupType)
             {
                 case 1:
                     OpenOptionPopup(vm, button);
