@@ -56,8 +56,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             get
             {
                 // Each ComboBoxItem content must be an integer string, or this conversion throws.
-                int pageSize = Convert.ToInt32(((ComboBoxItem)CboPageSize.SelectedItem).Content.ToString());
-                return pageSize;
+                return Convert.ToInt32(((ComboBoxItem)CboPageSize.SelectedItem).Content.ToString());
             }
         }
 
@@ -98,8 +97,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
         {
             get
             {
-                int goIndex = Convert.ToInt32(TxtPageGo.Text.Trim());
-                return goIndex;
+                return Convert.ToInt32(TxtPageGo.Text.Trim());
             }
             set
             {
@@ -182,7 +180,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             TxtPageGo.Text = "";
         }
 
-        private void OnTxtGoPrevieKeyUp(object sender, KeyEventArgs e)
+        private void OnTxtGoPreviewKeyUp(object sender, KeyEventArgs e)
         {
             if (!(sender is TextBox textBox))
             {
