@@ -4,15 +4,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
 {
     public class AnnotationsChangedAttach : DependencyObject
     {
-        /// <summary>
-        /// The field name differs from the registered name "IsAnnotationsChanged"; XAML resolves
-        /// the property through the Get and Set accessors below.
-        /// </summary>
-        public static readonly DependencyProperty SetIsAnnotationsChangedProperty = DependencyProperty.RegisterAttached("IsAnnotationsChanged", typeof(bool), typeof(AnnotationsChangedAttach), new PropertyMetadata(false, OnFlickerChanged));
+        public static readonly DependencyProperty IsAnnotationsChangedProperty = DependencyProperty.RegisterAttached("IsAnnotationsChanged", typeof(bool), typeof(AnnotationsChangedAttach), new PropertyMetadata(false, OnIsAnnotationsChangedChanged));
 
         public static bool GetIsAnnotationsChanged(DependencyObject obj)
         {
-            return (bool)obj.GetValue(SetIsAnnotationsChangedProperty);
+            return (bool)obj.GetValue(IsAnnotationsChangedProperty);
         }
         /// <summary>
         /// Takes object instead of bool, so a value of another type is rejected only when SetValue
@@ -20,10 +16,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
         /// </summary>
         public static void SetIsAnnotationsChanged(DependencyObject obj, object value)
         {
-            obj.SetValue(SetIsAnnotationsChangedProperty, value);
+            obj.SetValue(IsAnnotationsChangedProperty, value);
         }
 
-        private static void OnFlickerChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
+        private static void OnIsAnnotationsChangedChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
         {
         }
     }
