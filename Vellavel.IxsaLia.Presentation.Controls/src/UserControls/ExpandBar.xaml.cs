@@ -17,14 +17,14 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
     {
         public DefinitionBase DefinitionOne
         {
-            get { return (DefinitionBase)GetValue(LengthOneProperty); }
-            set { SetValue(LengthOneProperty, value); }
+            get { return (DefinitionBase)GetValue(DefinitionOneProperty); }
+            set { SetValue(DefinitionOneProperty, value); }
         }
 
         public DefinitionBase DefinitionTwo
         {
-            get { return (DefinitionBase)GetValue(LengthTwoProperty); }
-            set { SetValue(LengthTwoProperty, value); }
+            get { return (DefinitionBase)GetValue(DefinitionTwoProperty); }
+            set { SetValue(DefinitionTwoProperty, value); }
         }
 
         public ExpandBar()
@@ -39,15 +39,13 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
         protected override void OnChecked(RoutedEventArgs e)
         {
             base.OnChecked(e);
-            string name = Name;
-            SetDefinitionValue(IsChecked.GetValueOrDefault(), name);
+            SetDefinitionValue(IsChecked.GetValueOrDefault(), Name);
         }
 
         protected override void OnUnchecked(RoutedEventArgs e)
         {
             base.OnUnchecked(e);
-            string name = Name;
-            SetDefinitionValue(IsChecked.GetValueOrDefault(), name);
+            SetDefinitionValue(IsChecked.GetValueOrDefault(), Name);
         }
 
         private void SetDefinitionValue(bool isChecked, string name)
@@ -177,9 +175,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             return true;
         }
 
-        public static readonly DependencyProperty LengthOneProperty = DependencyProperty.Register("DefinitionOne", typeof (DefinitionBase), typeof (ExpandBar),
+        public static readonly DependencyProperty DefinitionOneProperty = DependencyProperty.Register("DefinitionOne", typeof (DefinitionBase), typeof (ExpandBar),
             new PropertyMetadata(null));
-        public static readonly DependencyProperty LengthTwoProperty = DependencyProperty.Register("DefinitionTwo", typeof (DefinitionBase), typeof (ExpandBar),
+        public static readonly DependencyProperty DefinitionTwoProperty = DependencyProperty.Register("DefinitionTwo", typeof (DefinitionBase), typeof (ExpandBar),
             new PropertyMetadata(null));
     }
 }
