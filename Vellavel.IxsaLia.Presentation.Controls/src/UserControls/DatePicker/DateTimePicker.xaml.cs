@@ -48,9 +48,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
         {
             // A new DateTimeView is built on every click, so handlers from an earlier view are not
             // reused.
-            if (PopChioce.IsOpen)
+            if (PopChoice.IsOpen)
             {
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             }
             var dttime = new DateTimeView(TimeTxtBlock.Text, TimeFormat,StartValue,EndValue);
             dttime.DateTimeOK += dateTimeStr =>
@@ -59,10 +59,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
                 // value was set leaves TimeValue unchanged.
                 if (DateTime.TryParse(dateTimeStr, out DateTime value))
                     TimeValue = value;
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             };
-            PopChioce.Child = dttime;
-            PopChioce.IsOpen = true;
+            PopChoice.Child = dttime;
+            PopChoice.IsOpen = true;
         }
 
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
@@ -115,11 +115,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void PopChioceIsOpenChanged(object sender, EventArgs e)
+        private void PopChoiceIsOpenChanged(object sender, EventArgs e)
         {
             // A resource reference keeps the border following later changes to these brushes. One
             // handler serves both Opened and Closed.
-            MyBorder.SetResourceReference(BorderBrushProperty, PopChioce.IsOpen ? "CheckedBrush" : "NormalBrush");
+            MyBorder.SetResourceReference(BorderBrushProperty, PopChoice.IsOpen ? "CheckedBrush" : "NormalBrush");
         }
     }
 }

@@ -92,7 +92,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
 
         private void btnNow_Click(object sender, RoutedEventArgs e)
         {
-            PopChioce.IsOpen = false;
+            PopChoice.IsOpen = false;
 
             // The button's label is its only state: each click alternates between filling in the
             // current time and resetting to 00:00:00, swapping label and colour.
@@ -119,54 +119,54 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
         #region 显示时间选择菜单
         private void textBlockhh_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (PopChioce.IsOpen)
+            if (PopChoice.IsOpen)
             {
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
                 Logger.WriteLineError("textBlockhh_PreviewMouseLeftButtonDown():IsOpen=false");
             }
             HourView hourView = new HourView(textBlockhh.Text);
             hourView.HourClick += (hourstr) =>
             {
                 textBlockhh.Text = hourstr;
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
                 Logger.WriteLineError("textBlockhh_PreviewMouseLeftButtonDown():IsOpen=false");
             };
-            PopChioce.Child = hourView;
-            PopChioce.IsOpen = true;
+            PopChoice.Child = hourView;
+            PopChoice.IsOpen = true;
             Logger.WriteLineError("textBlockhh_PreviewMouseLeftButtonDown():IsOpen=true");
         }
 
         private void textBlockmm_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (PopChioce.IsOpen)
+            if (PopChoice.IsOpen)
             {
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             }
             MinSexView minView = new MinSexView(textBlockmm.Text);
             minView.MinClick += (minStr) =>
             {
                 textBlockmm.Text = minStr;
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             };
-            PopChioce.Child = minView;
-            PopChioce.IsOpen = true;
+            PopChoice.Child = minView;
+            PopChoice.IsOpen = true;
         }
 
         private void textBlockss_PreviewMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            if (PopChioce.IsOpen)
+            if (PopChoice.IsOpen)
             {
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
 
             }
             MinSexView minView = new MinSexView(textBlockss.Text);
             minView.MinClick += (minStr) =>
             {
                 textBlockss.Text = minStr;
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             };
-            PopChioce.Child = minView;
-            PopChioce.IsOpen = true;
+            PopChoice.Child = minView;
+            PopChoice.IsOpen = true;
         }
         #endregion
         private void calDate_PreviewMouseUp(object sender, MouseButtonEventArgs e)
@@ -222,9 +222,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
 
         private void TextBlockhh_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (PopChioce.IsOpen)
+            if (PopChoice.IsOpen)
             {
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             }
 
             // A new list is built per click, seeded with the field's text, and replaces the
@@ -233,60 +233,60 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
             hourView.HourClick += (hourstr) =>
             {
                 textBlockhh.Text = hourstr;
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             };
-            PopChioce.Child = hourView;
-            PopChioce.IsOpen = true;
+            PopChoice.Child = hourView;
+            PopChoice.IsOpen = true;
         }
 
         private void TextBlockmm_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (PopChioce.IsOpen)
+            if (PopChoice.IsOpen)
             {
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             }
             // The same list type serves minutes and seconds; it reports a pick through MinClick.
             MinSexView minView = new MinSexView(textBlockmm.Text);
             minView.MinClick += (minStr) =>
             {
                 textBlockmm.Text = minStr;
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             };
-            PopChioce.Child = minView;
-            PopChioce.IsOpen = true;
+            PopChoice.Child = minView;
+            PopChoice.IsOpen = true;
         }
 
         private void TextBlockss_OnPreviewMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (PopChioce.IsOpen)
+            if (PopChoice.IsOpen)
             {
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
 
             }
             MinSexView minView = new MinSexView(textBlockss.Text);
             minView.MinClick += (sexStr) =>
             {
                 textBlockss.Text = sexStr;
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             };
-            PopChioce.Child = minView;
-            PopChioce.IsOpen = true;
+            PopChoice.Child = minView;
+            PopChoice.IsOpen = true;
         }
 
         private void TextBlockmm_OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
-            if (PopChioce.IsOpen)
+            if (PopChoice.IsOpen)
             {
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             }
             MinSexView minView = new MinSexView(textBlockmm.Text);
             minView.MinClick += (minStr) =>
             {
                 textBlockmm.Text = minStr;
-                PopChioce.IsOpen = false;
+                PopChoice.IsOpen = false;
             };
-            PopChioce.Child = minView;
-            PopChioce.IsOpen = true;
+            PopChoice.Child = minView;
+            PopChoice.IsOpen = true;
         }
     }
 }
