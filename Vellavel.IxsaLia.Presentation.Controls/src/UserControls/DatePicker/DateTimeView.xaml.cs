@@ -264,9 +264,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.DatePicker
 
             }
             MinSexView minView = new MinSexView(textBlockss.Text);
-            minView.MinClick += (sexStr) =>
+            minView.MinClick += (secStr) =>
             {
-                textBlockss.Text = sexStr;
+                textBlockss.Text = secStr;
                 PopChoice.IsOpen = false;
             };
             PopChoice.Child = minView;
