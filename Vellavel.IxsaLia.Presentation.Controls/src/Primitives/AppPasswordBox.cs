@@ -76,12 +76,12 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
                 // before that is fully masked.
                 if (this.IsLoaded && this.IsVisible)
                 {
-                    ReplaceLastChart(1);
+                    ReplaceLastChar(1);
                     StartTimer();
                 }
                 else
                 {
-                    ReplaceLastChart(0);
+                    ReplaceLastChar(0);
                 }
             }
             else
@@ -90,18 +90,18 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
                 // middle, shows the last character, not the edited one.
                 if (old.Length > value.Length && old.StartsWith(value))
                 {
-                    ReplaceLastChart(0);
+                    ReplaceLastChar(0);
                 }
                 else
                 {
                     if (this.IsLoaded && this.IsVisible)
                     {
-                        ReplaceLastChart(1);
+                        ReplaceLastChar(1);
                         StartTimer();
                     }
                     else
                     {
-                        ReplaceLastChart(0);
+                        ReplaceLastChar(0);
                     }
                 }
             }
@@ -109,7 +109,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
         private void StartTimer()
         {
             // One second later everything is masked again, with a display count of 0.
-            _method.SetAction<int>(ReplaceLastChart, 0)
+            _method.SetAction<int>(ReplaceLastChar, 0)
                 .After(1000)
                 .Go();
         }
@@ -118,19 +118,19 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
         /// Masks all but the last displayCount characters. For example, "abc" with count 1 and "●"
         /// gives "●●c".
         /// </summary>
-        private void ReplaceLastChart(int displayCount)
+        private void ReplaceLastChar(int displayCount)
         {
             var displayStr = Text;
             if (string.IsNullOrEmpty(displayStr)) return;
             // A null PasswordChar masks with nothing, so only the shown characters remain.
-            var passwordChart = PasswordChar ?? string.Empty;
+            var passwordChar = PasswordChar ?? string.Empty;
             int displayLength = displayStr.Length;
-            StringBuilder sBuilder = new StringBuilder(passwordChart.Length * displayLength);
+            StringBuilder sBuilder = new StringBuilder(passwordChar.Length * displayLength);
             for (int i = 0; i < displayLength; i++)
             {
                 if (i < displayLength - displayCount)
                 {
-                    sBuilder.Append(passwordChart);
+                    sBuilder.Append(passwordChar);
                 }
                 else
                 {
