@@ -384,7 +384,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             // With UpdateTextOnSelect false, the box keeps the typed text and only the event
             // carries the item.
             if (UpdateTextOnSelect)
-                UpdateTexBoxTextAfterSelection(selectItem);
+                UpdateTextBoxTextAfterSelection(selectItem);
         }
 
         private static void OnInputTextChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -463,11 +463,11 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
                     _isDefaultSelected = false;
                     return;
                 }
-                UpdateTexBoxTextAfterSelection(selectItem);
+                UpdateTextBoxTextAfterSelection(selectItem);
             }
         }
 
-        private void UpdateTexBoxTextAfterSelection(object selectItem)
+        private void UpdateTextBoxTextAfterSelection(object selectItem)
         {
             if (selectItem == null)
                 return;
@@ -546,7 +546,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
 
     public sealed class AutoSuggestBoxQuerySubmittedEventArgs : RoutedEventArgs
     {
-        public AutoSuggestBoxQuerySubmittedEventArgs(string queryText, RoutedEvent eventArgs, object sender) : base(eventArgs, sender)
+        public AutoSuggestBoxQuerySubmittedEventArgs(string queryText, RoutedEvent routedEvent, object sender) : base(routedEvent, sender)
         {
             QueryText = queryText;
         }
@@ -557,7 +557,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
 
     public sealed class AutoSuggestBoxSuggestionChosenEventArgs : RoutedEventArgs
     {
-        public AutoSuggestBoxSuggestionChosenEventArgs(object item, RoutedEvent eventArgs, object sender) : base(eventArgs, sender)
+        public AutoSuggestBoxSuggestionChosenEventArgs(object item, RoutedEvent routedEvent, object sender) : base(routedEvent, sender)
         {
             SelectedItem = item;
         }
