@@ -211,7 +211,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls
 
         #endregion
 
-        #region Publich
+        #region Public
 
         public string Url
         {
