@@ -48,9 +48,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             EventAggregator.Instance.GetEvent<SortEvent>().Subscribe(OnSortEvent, t => t == MessageChannel.MarketQuote);
 
             // Removing before adding keeps a single Loaded handler on this instance.
-            Loaded -= StockDataGridControl_Loaded;
+            Loaded -= ForUserSelectStockDataGridControl_Loaded;
 
-            Loaded += StockDataGridControl_Loaded;
+            Loaded += ForUserSelectStockDataGridControl_Loaded;
             Unloaded += (s, e) =>
             {
                 // Index and offset are saved only when a row is selected; the scroll viewer is looked
@@ -64,7 +64,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             };
         }
 
-        private void StockDataGridControl_Loaded(object sender, RoutedEventArgs e)
+        private void ForUserSelectStockDataGridControl_Loaded(object sender, RoutedEventArgs e)
         {
             // On a repeat load the column list is not rebuilt; selection and focus are only
             // re-applied.

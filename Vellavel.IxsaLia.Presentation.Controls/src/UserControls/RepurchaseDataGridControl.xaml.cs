@@ -44,11 +44,11 @@ public partial class RepurchaseDataGridControl : UserControl
         EventAggregator.Instance.GetEvent<SortEvent>().Subscribe(OnSortEvent,
             messageType => messageType == MessageChannel._2);
 
-        Loaded -= StockDataGridControl_Loaded;
-        Loaded += StockDataGridControl_Loaded;
+        Loaded -= RepurchaseDataGridControl_Loaded;
+        Loaded += RepurchaseDataGridControl_Loaded;
     }
 
-    private void StockDataGridControl_Loaded(object sender, RoutedEventArgs e)
+    private void RepurchaseDataGridControl_Loaded(object sender, RoutedEventArgs e)
     {
         if (loaded)
         {

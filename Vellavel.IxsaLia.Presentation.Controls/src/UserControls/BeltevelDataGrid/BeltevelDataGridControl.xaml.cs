@@ -48,8 +48,8 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.BeltevelDataGrid
             EventAggregator.Instance.GetEvent<SortEvent>().Unsubscribe(OnSortEvent);
             EventAggregator.Instance.GetEvent<SortEvent>().Subscribe(OnSortEvent, ThreadOption.UIThread, keepSubscriberReferenceAlive: false, messageFilter: messageType => messageType == MessageChannel.BeltevelDataGrid);
             // Detaching before attaching keeps a single Loaded handler.
-            this.Loaded -= StockDataGridControl_Loaded;
-            this.Loaded += StockDataGridControl_Loaded;
+            this.Loaded -= BeltevelDataGridControl_Loaded;
+            this.Loaded += BeltevelDataGridControl_Loaded;
             // Thirty-millisecond window during which further Up/Down key presses are swallowed.
             updateOffsetTimer = new DispatcherTimer() { Interval = TimeSpan.FromMilliseconds(30) };
             updateOffsetTimer.Tick += UpdateOffsetTimer_Tick;
@@ -64,7 +64,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.BeltevelDataGrid
             isKeyDownHandle = false;
         }
 
-        private void StockDataGridControl_Loaded(object sender, RoutedEventArgs e)
+        private void BeltevelDataGridControl_Loaded(object sender, RoutedEventArgs e)
         {
             // Loaded can fire again when the control re-enters the visual tree, so column setup
             // and initial selection run only once.
