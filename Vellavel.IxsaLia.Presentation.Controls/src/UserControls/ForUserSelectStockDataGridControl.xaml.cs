@@ -197,7 +197,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
                 var scrollViewerAP = new DataGridAutomationPeer(StockGrid).GetPattern(PatternInterface.Scroll) as ScrollViewerAutomationPeer;
                 if (scrollViewerAP == null)
                     return;
-                if ((scrollViewerAP.Owner as ScrollViewer) is ScrollViewer scrollViewer)
+                if (scrollViewerAP.Owner is ScrollViewer scrollViewer)
                 {
                     _scrollViewer = scrollViewer;
                 }
@@ -333,13 +333,13 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
         {
             if (sender is Button btn)
             {
-                var header_control = btn.FindVisualParent<DataGridColumnHeader>();
-                var _dataGrid = header_control?.FindVisualParent<DataGrid>();
-                if (_dataGrid == null)
+                var headerControl = btn.FindVisualParent<DataGridColumnHeader>();
+                var dataGrid = headerControl?.FindVisualParent<DataGrid>();
+                if (dataGrid == null)
                     return;
                 // ToList forces the lazy Select to run, clearing SortDirection on every column of
                 // the grid that owns the header.
-                _dataGrid.Columns.Select(x => { x.SortDirection = null; return x; }).ToList();
+                dataGrid.Columns.Select(x => { x.SortDirection = null; return x; }).ToList();
             }
         }
 
@@ -405,14 +405,14 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
                     var bNeedMove = dropTargetDataContext != null && draggedDataContext != null;
                     if (bNeedMove)
                     {
-                        var fromIndex = StockGrid.Items.IndexOf(dropTargetDataContext);
-                        var toIndex = StockGrid.Items.IndexOf(draggedDataContext);
+                        var toIndex = StockGrid.Items.IndexOf(dropTargetDataContext);
+                        var fromIndex = StockGrid.Items.IndexOf(draggedDataContext);
 
                         // Rows can be reordered only when no column is sorted; otherwise the user
                         // is told that only the default order can be changed.
                         if (!GetSortState())
                         {
-                            MoveTo(toIndex, fromIndex);
+                            MoveTo(fromIndex, toIndex);
                         }
                         else
                         {
@@ -467,8 +467,8 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
             if (_dragAdorner != null)
             {
                 // The layer is fetched again instead of using the one saved at creation.
-                var _adornerLayer2 = AdornerLayer.GetAdornerLayer(StockGrid);
-                _adornerLayer2?.Remove(_dragAdorner);
+                var adornerLayer = AdornerLayer.GetAdornerLayer(StockGrid);
+                adornerLayer?.Remove(_dragAdorner);
                 _dragAdorner = null;
             }
 
