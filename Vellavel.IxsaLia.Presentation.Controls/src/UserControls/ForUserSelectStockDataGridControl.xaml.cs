@@ -269,8 +269,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
                     {
                         if(sender is NewDataGrid grid)
                         {
-                            int index = grid.SelectedIndex;
-                            StockGrid.SelectedIndex = index;
+                            StockGrid.SelectedIndex = grid.SelectedIndex;
                             viewModel.OnContractChanged();
                         }  
                     }

@@ -91,11 +91,11 @@ public partial class RepurchaseDataGridControl : UserControl
 
         // Second pass for plain text columns, whose path sits on Binding rather than DataBinding.
         // Columns whose binding is not a Binding, or has no path, are left alone.
-        var columns1 = StockGrid.Columns.Where(x => x is DataGridTextColumn).ToList();
+        var textColumns = StockGrid.Columns.Where(x => x is DataGridTextColumn).ToList();
 
-        for (var i = columns1.Count() - 1; i >= 0; i--)
+        for (var i = textColumns.Count() - 1; i >= 0; i--)
         {
-            if (columns1[i] is DataGridTextColumn column)
+            if (textColumns[i] is DataGridTextColumn column)
             {
                 if (column.Binding is Binding binding)
                 {
@@ -243,8 +243,7 @@ public partial class RepurchaseDataGridControl : UserControl
                     {
                         if (sender is NewDataGrid grid)
                         {
-                            var index = grid.SelectedIndex;
-                            StockGrid.SelectedIndex = index;
+                            StockGrid.SelectedIndex = grid.SelectedIndex;
                             viewModel.OnContractChanged();
                         }
                     }

@@ -219,8 +219,7 @@ public partial class StockDataGridControl : UserControl
                     {
                         if (sender is NewDataGrid grid)
                         {
-                            var index = grid.SelectedIndex;
-                            StockGrid.SelectedIndex = index;
+                            StockGrid.SelectedIndex = grid.SelectedIndex;
                             viewModel.OnContractChanged();
                         }
                     }

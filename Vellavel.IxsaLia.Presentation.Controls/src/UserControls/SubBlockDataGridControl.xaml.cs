@@ -226,8 +226,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls
                         {
                             if (sender is NewDataGrid grid)
                             {
-                                var index = grid.SelectedIndex;
-                                BlockDataGrid.SelectedIndex = index;
+                                BlockDataGrid.SelectedIndex = grid.SelectedIndex;
                                 item.OnContractChanged();
                             }
                         }
