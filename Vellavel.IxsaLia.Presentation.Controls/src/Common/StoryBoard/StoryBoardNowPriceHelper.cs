@@ -43,9 +43,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
         /// </summary>
         private static double SetOldValue(IPriceFlickerAnimation contract, double value)
         {
-            var value1 = contract.OldValue;
+            var oldValue = contract.OldValue;
             contract.OldValue = value;
-            return value1;
+            return oldValue;
         }
     }
 }

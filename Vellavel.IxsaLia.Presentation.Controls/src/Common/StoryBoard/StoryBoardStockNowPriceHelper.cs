@@ -41,12 +41,12 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
             }
 
             var cols = contract.Row.Table.Columns.Cast<DataColumn>().Select(m=>m.ColumnName).ToList();
-            var content_v = cols.FindIndex(m => m == "NowV");
-            if (content_v < 0)
+            var nowVIndex = cols.FindIndex(m => m == "NowV");
+            if (nowVIndex < 0)
             {
                 return "";
             }
-            return contract.Row.ItemArray[content_v]?.ToString() ?? "";
+            return contract.Row.ItemArray[nowVIndex]?.ToString() ?? "";
         }
 
         private static double SetOldValue(DataRowView contract, double value)
@@ -72,21 +72,21 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
             var nowContractId = contract.Row.ItemArray[nowCol]?.ToString() ?? "";
             string oldContractId = contract.Row.ItemArray[oldCol]?.ToString()??"";
 
-            double num;
-            // A failed parse leaves num at 0, so an empty or non-numeric old price compares as
-            // zero.
-            double.TryParse(oldNowVValue, out num);
+            double oldPrice;
+            // A failed parse leaves oldPrice at 0, so an empty or non-numeric old price compares
+            // as zero.
+            double.TryParse(oldNowVValue, out oldPrice);
 
-            int num_contractid, num_oldcontractid;
-            int.TryParse(nowContractId, out num_contractid);
-            int.TryParse(oldContractId, out num_oldcontractid);
+            int nowId, oldId;
+            int.TryParse(nowContractId, out nowId);
+            int.TryParse(oldContractId, out oldId);
 
             //合约切换 则更新，避免动画效果
-            if (num_contractid != num_oldcontractid)
+            if (nowId != oldId)
             {
                 // First sight of a row (old id still 0) just records the current id and returns 0,
                 // so no flash plays for the first value.
-                if (num_oldcontractid == 0)
+                if (oldId == 0)
                 {
                     contract.Row[oldCol]= contract.Row[nowCol];
                 }
@@ -106,7 +106,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.StoryBoard
             contract.Row[oldNowVIndex] = value;
             contract.Row[oldCol] = contract.Row[nowCol];
 
-            return num;
+            return oldPrice;
         }
     }
 }
