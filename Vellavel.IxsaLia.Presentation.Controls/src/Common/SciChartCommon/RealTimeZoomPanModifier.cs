@@ -9,7 +9,6 @@ using SciChart.Charting.Visuals;
 using SciChart.Charting.Visuals.RenderableSeries;
 using SciChart.Charting.Visuals.TradeChart;
 using SciChart.Core.Extensions;
-using SciChart.Core.Framework;
 using SciChart.Core.Utility.Mouse;
 using SciChart.Data.Model;
 using System;
@@ -117,7 +116,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
         public override void OnModifierMouseWheel(ModifierMouseArgs e)
         {
             base.OnModifierMouseWheel(e);
-            ((ModifierEventArgsBase)e).Handled = true;
+            e.Handled = true;
             //上滚为正，下滚为负
             var rate = e.Delta / 120;
             _switchPtr += -1 * rate; //下滑切换下一支股票
@@ -184,7 +183,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 var left = XAxis.GetCoordinate(xValues[(int)(sMin3)] as IComparable);
                 var right = XAxis.GetCoordinate(xValues[(int)(sMax3)] as IComparable);
                 // Updates are suspended so the zoom is applied as a single change to the axis.
-                using (((ISuspendable)XAxis).SuspendUpdates())
+                using (XAxis.SuspendUpdates())
                 {
                     XAxis.Zoom(left, right);
                 }
@@ -247,7 +246,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 var sMax4 = sMax3 + ptr;
                 var left = XAxis.GetCoordinate(xValues[(int)(sMin3)] as IComparable);
                 var right = XAxis.GetCoordinate(xValues[(int)(sMax4)] as IComparable);
-                using (((ISuspendable)XAxis).SuspendUpdates())
+                using (XAxis.SuspendUpdates())
                 {
                     XAxis.Zoom(left, right);
                 }
