@@ -169,19 +169,19 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 // Each side shrinks by 10% of its own distance to the chosen point, so the point
                 // keeps its relative place. With vMin 100, vMax 200 and select 180, the sides
                 // shrink by 8 and 2, giving 108..198.
-                var span = 0.1 * (select - vMin);
-                var sMax = 0.1 * (vMax - select);
-                var sMin = vMin + span;
-                var sMax2 = vMax - sMax;
+                var leftSpan = 0.1 * (select - vMin);
+                var rightSpan = 0.1 * (vMax - select);
+                var sMin = vMin + leftSpan;
+                var sMax = vMax - rightSpan;
                 // Shift the new window so the chosen point moves toward the middle, limited by the
                 // start and end of the data.
-                var ptr = GetPtr(vMin, vMax, sMin, sMax2, select);
-                var sMin3 = sMin + ptr;
-                var sMax3 = sMax2 + ptr;
+                var ptr = GetPtr(vMin, vMax, sMin, sMax, select);
+                var shiftedMin = sMin + ptr;
+                var shiftedMax = sMax + ptr;
                 // The window bounds are fractional and are truncated to indexes into the X values,
                 // then turned into pixel coordinates for XAxis.Zoom.
-                var left = XAxis.GetCoordinate(xValues[(int)(sMin3)] as IComparable);
-                var right = XAxis.GetCoordinate(xValues[(int)(sMax3)] as IComparable);
+                var left = XAxis.GetCoordinate(xValues[(int)(shiftedMin)] as IComparable);
+                var right = XAxis.GetCoordinate(xValues[(int)(shiftedMax)] as IComparable);
                 // Updates are suspended so the zoom is applied as a single change to the axis.
                 using (XAxis.SuspendUpdates())
                 {
@@ -227,9 +227,9 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 }
                 var id = xValues.IndexOf(time) + 1;
                 var select = Math.Max(vMin, Math.Min(vMax, id));
-                var span = 0.1 * (select - vMin);
+                var leftSpan = 0.1 * (select - vMin);
                 // The widened left edge is never below index 0.
-                var sMin = Math.Max(vMin - span, 0);
+                var sMin = Math.Max(vMin - leftSpan, 0);
 
                 // Checked again after widening, because the new left edge may only now reach the
                 // threshold.
@@ -237,15 +237,15 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 {
                     FrontRequestCommand?.Execute(null);
                 }
-                var sMax = 0.1 * (vMax - select);
-                var sMax2 = XAxis.DataRange.Max.ToDouble();
+                var rightSpan = 0.1 * (vMax - select);
+                var dataRangeMax = XAxis.DataRange.Max.ToDouble();
                 // The widened right edge never goes past the end of the data range.
-                var sMax3 = Math.Min(vMax + sMax, sMax2);
-                var ptr = GetPtr(vMin, vMax, sMin, sMax3, select);
-                var sMin3 = sMin + ptr;
-                var sMax4 = sMax3 + ptr;
-                var left = XAxis.GetCoordinate(xValues[(int)(sMin3)] as IComparable);
-                var right = XAxis.GetCoordinate(xValues[(int)(sMax4)] as IComparable);
+                var sMax = Math.Min(vMax + rightSpan, dataRangeMax);
+                var ptr = GetPtr(vMin, vMax, sMin, sMax, select);
+                var shiftedMin = sMin + ptr;
+                var shiftedMax = sMax + ptr;
+                var left = XAxis.GetCoordinate(xValues[(int)(shiftedMin)] as IComparable);
+                var right = XAxis.GetCoordinate(xValues[(int)(shiftedMax)] as IComparable);
                 using (XAxis.SuspendUpdates())
                 {
                     XAxis.Zoom(left, right);
@@ -404,20 +404,20 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                     return false;
                 }
                 // Without a remembered time, the zoom centres on the middle of the view.
-                var times = _lastTime == null
+                var centre = _lastTime == null
                     ? diff / 2
                     : ParentSurface.RenderableSeries[0].DataSeries.XValues.IndexOf(_lastTime);
                 // x and y are the shares of the view to the right and left of the centre point.
                 // Each side shrinks by ZoomFraction times its share. With 0..100, centre 80 and
                 // 0.2, the sides shrink by 16 and 4, giving 16..96. The point stays at 80% of the
                 // width.
-                var x = Math.Round(Math.Abs(max - times) * 1.0 / diff, 2); //右侧占比
-                var y = Math.Round(Math.Abs(min - times) * 1.0 / diff, 2); //左侧占比
-                var next1Diff = Convert.ToInt32(diff * zoomFraction * x);
-                var pre1Diff = Convert.ToInt32(diff * zoomFraction * y);
-                var next1 = min + pre1Diff;
-                var pre1 = max - next1Diff;
-                xVisibleRange.SetMinMax(next1, pre1);
+                var x = Math.Round(Math.Abs(max - centre) * 1.0 / diff, 2); //右侧占比
+                var y = Math.Round(Math.Abs(min - centre) * 1.0 / diff, 2); //左侧占比
+                var rightShrink = Convert.ToInt32(diff * zoomFraction * x);
+                var leftShrink = Convert.ToInt32(diff * zoomFraction * y);
+                var newMin = min + leftShrink;
+                var newMax = max - rightShrink;
+                xVisibleRange.SetMinMax(newMin, newMax);
                 return true;
             }
             catch (Exception ex)
@@ -441,25 +441,25 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
                 }
                 if (max < valueCount)
                 {
-                    long next1, pre1;
+                    long newMin, newMax;
                     // Narrow views widen by 3 points on each side. Wider views scale both edges
                     // away from index 0: 1000..1500 becomes 950..1575.
                     if (Convert.ToInt32(xVisibleRange.Diff) < 400)
                     {
-                        next1 = min - 3;
-                        pre1 = max + 3;
+                        newMin = min - 3;
+                        newMax = max + 3;
                     }
                     else
                     {
-                        next1 = (long)(min * 0.95);
-                        pre1 = (long)(max * 1.05);
+                        newMin = (long)(min * 0.95);
+                        newMax = (long)(max * 1.05);
                     }
                     // The left edge is never below index 0.
-                    if (next1 < 0)
+                    if (newMin < 0)
                     {
-                        next1 = 0;
+                        newMin = 0;
                     }
-                    xVisibleRange.SetMinMax(next1, pre1);
+                    xVisibleRange.SetMinMax(newMin, newMax);
                     return true;
                 }
                 else
