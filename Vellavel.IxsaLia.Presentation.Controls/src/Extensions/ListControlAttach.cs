@@ -51,8 +51,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Extensions
             var datagrid = (DataGrid)d;
 
             datagrid.Sorting -= DataGridOnSorting;
-            var val = e.NewValue;
-            if (val is bool flag && flag)
+            if (e.NewValue is bool subscribe && subscribe)
             {
                 datagrid.Sorting += DataGridOnSorting;
             }
@@ -78,8 +77,8 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Extensions
                 ? SortDirection.Ascending
                 : SortDirection.Descending;
 
-            var descait = new DataSortDescription(propertyName, sortDirection);
-            sortCommand.Execute(descait);
+            var sortDescription = new DataSortDescription(propertyName, sortDirection);
+            sortCommand.Execute(sortDescription);
             // Handled stops the built-in sort. The command does the sorting; only the header arrow
             // is set here.
             e.Handled = true;
