@@ -76,8 +76,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Primitives
             _adorner = new DragDropAdorner(_itemHost, this);
             // Item origin in host coordinates, e.g. the third of three 30-pixel rows gives Y = 60;
             // the ghost starts there and moves only along DropOrientation.
-            var startPoint = TranslatePoint(new Point(0, 0), _itemHost);
-            _startPoint = startPoint;
+            _startPoint = TranslatePoint(new Point(0, 0), _itemHost);
             if (DropOrientation == Orientation.Vertical) {
                 _adorner.SetOffsets(0, _startPoint.Y);
             }

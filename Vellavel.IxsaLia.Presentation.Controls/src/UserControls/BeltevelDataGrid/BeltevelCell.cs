@@ -8,10 +8,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.UserControls.BeltevelDataGrid
         public object PropertyValue { get; set; }
         public Type PropertyType { get; set; }
 
-        public BeltevelCell(string name, object vaule, Type type)
+        public BeltevelCell(string name, object value, Type type)
         {
             PropertyName = name;
-            PropertyValue = vaule;
+            PropertyValue = value;
             PropertyType = type;
         }
 
