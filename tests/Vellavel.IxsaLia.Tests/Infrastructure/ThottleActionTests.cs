@@ -5,7 +5,7 @@ using Xunit;
 namespace Vellavel.IxsaLia.Tests.Infrastructure
 {
     /// <summary>
-    /// BeltevelDataGridControl hands its scroll position to the view model through ThottleAction (job C2).
+    /// BeltevelDataGridControl hands its scroll position to the view model through ThottleAction.
     /// </summary>
     public class ThottleActionTests
     {
