@@ -10,7 +10,7 @@ using Xunit;
 namespace Vellavel.IxsaLia.Tests.Infrastructure
 {
     /// <summary>
-    /// The event rules the grids' sort handling (job C2) rests on.
+    /// The event rules the grids' sort handling rests on.
     /// </summary>
     public class EventTests
     {
