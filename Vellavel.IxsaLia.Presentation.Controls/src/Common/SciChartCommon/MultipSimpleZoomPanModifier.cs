@@ -16,10 +16,10 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
 
             // Integer division by a standard wheel notch of 120; a delta of 240 gives 2 steps, and
             // a delta under 120 gives 0.
-            var delt = e.Delta / 120 ;
+            var delta = e.Delta / 120 ;
             if (IsShowCrossHair)
             {
-                Zoom(delt);
+                Zoom(delta);
             }
         }
     }

@@ -605,7 +605,7 @@ namespace Vellavel.IxsaLia.Presentation.Controls.Common.SciChartCommon
             // A chart hosted inside an ItemsControl reacts to keys without focus. Any other chart
             // reacts only while focused. Only keys raised on the application's main window are
             // accepted.
-            var ctrl = ((ParentSurface as SciStockChart)).FindVisualParent<ItemsControl>();
+            var ctrl = (ParentSurface as SciStockChart).FindVisualParent<ItemsControl>();
             if (ctrl == null && !IsFocus)
             {
                 return;
